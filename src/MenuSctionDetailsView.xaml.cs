@@ -1,0 +1,131 @@
+using System;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace AlvoNix
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MenuSctionDetailsView : ContentPage
+    {
+        /// <summary>
+        /// IsRefreshStopped is set when a reload navigation is cancelled.
+        /// </summary>
+        bool IsSubmitFeedbackRef, IsRefreshStopped;
+
+        /// <summary>
+        /// IsSubmitFeedback selects the mode: true shows the feedback form with an empty header,
+        /// false shows scheme information.
+        /// </summary>
+        public MenuSctionDetailsView(bool IsSubmitFeedback)
+        {
+            NavigationPage.SetHasNavigationBar(this, false);
+            IsSubmitFeedbackRef = IsSubmitFeedback;
+            InitializeComponent();
+            this.FlowDirection = Device.FlowDirection;
+            Configuration.IsClosingScanner = false;
+            if (Device.Idiom == TargetIdiom.Phone)
+            {
+                if(Device.RuntimePlatform == Device.iOS)
+                {
+                    headerLayout.Padding = new Thickness(10, 40, 10, 10);
+                }
+                else
+                {
+                    headerLayout.Padding = new Thickness(10, 15, 10, 8);
+                }
+            }
+            else
+            {
+                headerLayout.Padding = new Thickness(20, 40, 20, 15);
+            }
+            InfoWebView.HeightRequest = Configuration.ScreenHeight;
+            InfoWebView.WidthRequest = Configuration.ScreenWidth;
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // A stored bottom safe-area inset above zero becomes the web view's bottom margin, so
+            // the page is not drawn under the home indicator.
+            double safeArea = DependencyService.Get<ISettingService>().GetValueOrDefault("IPhoneXSafeBottom", 0d);
+            if (safeArea > 0)
+            {
+                InfoWebView.Margin = new Thickness(0, 0, 0, safeArea);
+            }
+            LoadLanguageSpecificContent();
+            backImg.Source = "back.png";
+            if (IsSubmitFeedbackRef)
+            {
+                InfoWebView.HeightRequest = Configuration.ScreenHeight;
+                InfoWebView.WidthRequest = Configuration.ScreenWidth;
+                InfoWebView.Source = URLConstants.SUBMIT_FEDBACK_VAL;
+                InfoWebView.Reload();
+                // These handlers are added on every OnAppearing in feedback mode, so a page that
+                // appears twice runs each handler twice.
+                InfoWebView.Navigating += NoCodesWebView_Navigating;
+                InfoWebView.Navigated += NoCodesWebView_Navigated;
+                InfoWebView.ReloadRequested += NoCodesWebView_ReloadRequested;
+            }
+        }
+
+        private void NoCodesWebView_ReloadRequested(object sender, EventArgs e)
+        {
+            // stop reload from here
+            Configuration.isrefreshed = true;
+        }
+
+        /// <summary>
+        /// Timer callback that clears the refresh flag 200 ms after a cancelled reload. Returning
+        /// false stops the timer after one run.
+        /// </summary>
+        private bool doResumeScanner()
+        {
+            Configuration.isrefreshed = false;
+            return false;
+        }
+
+        private void NoCodesWebView_Navigated(object sender, WebNavigatedEventArgs e)
+        {
+            Console.WriteLine("NoCodesWebView_Navigated = " + e.Url);
+            Configuration.isrefreshed = false;
+            Console.WriteLine("NoCodesWebView_Navigated isrefreshed = " + Configuration.isrefreshed.ToString());
+        }
+
+        private void NoCodesWebView_Navigating(object sender, WebNavigatingEventArgs e)
+        {
+            Console.WriteLine("NoCodesWebView_Navigating = " + e.Url);
+            Console.WriteLine("NoCodesWebView_Navigating isrefreshed = " + Configuration.isrefreshed.ToString());
+            // Navigation to the no-codes address is cancelled only while a reload request is
+            // pending. Ordinary navigation there still goes through.
+            if (e.Url.Equals(URLConstants.NO_CODES_PRESENT_VAL) && Configuration.isrefreshed)
+            {
+                e.Cancel = true;
+                IsRefreshStopped = true;
+                Device.StartTimer(TimeSpan.FromMilliseconds(200), doResumeScanner);
+
+            }
+        }
+
+        /// <summary>
+        /// Feedback mode returns early so that the feedback source set in OnAppearing is not
+        /// replaced by the scheme page.
+        /// </summary>
+        public void LoadLanguageSpecificContent()
+        {
+            FlowDirection = Configuration.IsLTR ? FlowDirection.LeftToRight : FlowDirection.RightToLeft;
+            if (IsSubmitFeedbackRef)
+            {
+                headerLabel.Text = string.Empty;
+                return;
+            }
+            headerLabel.Text = LanguageConstants.SCHEME_VAL;
+            InfoWebView.Source = URLConstants.SCHEME_INFO_VAL;
+        }
+
+        void Back_Tapped(object sender, EventArgs e)
+        {
+            this.Navigation.PopAsync();
+        }
+    }
+}
