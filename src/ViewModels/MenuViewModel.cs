@@ -215,7 +215,7 @@ namespace AlvoNix.ViewModels
         public List<LanguageDTO> LanguagesList
         {
             get { return _languagesList; }
-            set { SetProperty(ref _languagesList, value); }
+            set { SetProperty(ref _languagesList, value, LanguagesListPropertyName); }
         }
 
         public const string LanguagesListPropertyName = "LanguagesList";
@@ -224,7 +224,7 @@ namespace AlvoNix.ViewModels
         public List<string> StatesNameList
         {
             get { return _stateNameList; }
-            set { SetProperty(ref _stateNameList, value); }
+            set { SetProperty(ref _stateNameList, value, StatesNameListPropertyName); }
         }
 
         public const string StatesNameListPropertyName = "StatesNameList";
