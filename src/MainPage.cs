@@ -89,9 +89,10 @@ namespace AlvoNix
         private bool doResumeScanner()
         {
             // The scanner is paused and then resumed so that scanning restarts after the page
-            // reappears.
+            // reappears, on the scanner tab only.
             scannerView.PauseScanning();
-            scannerView.ResumeScanning();
+            if (CurrentPage is ScannerView)
+                scannerView.ResumeScanning();
             return false;
         }
 

@@ -71,7 +71,7 @@ namespace AlvoNix.Host
         /// </summary>
         public string Run(string line)
         {
-            var words = (line ?? string.Empty).Trim().Split(new[] { ' ' }, 2);
+            var words = (line ?? string.Empty).TrimStart().Split(new[] { ' ' }, 2);
             var rest = words.Length > 1 ? words[1] : string.Empty;
             string answer;
             try
@@ -356,7 +356,8 @@ namespace AlvoNix.Host
                 case Button button:
                     return "button: " + button.Text;
                 case InputView input:
-                    return "entry " + input.StyleId + ": " + (string.IsNullOrEmpty(input.Text) ? "(" + Placeholder(input) + ")" : input.Text);
+                    var typed = (input as Entry)?.IsPassword == true ? new string('*', input.Text?.Length ?? 0) : input.Text;
+                    return "entry " + input.StyleId + ": " + (string.IsNullOrEmpty(typed) ? "(" + Placeholder(input) + ")" : typed);
                 case Image image:
                     var file = FileOf(image.Source);
                     return string.IsNullOrEmpty(file) ? null : "image: " + file;

@@ -53,8 +53,9 @@ namespace AlvoNix.Server
                 builder.WebHost.UseUrls("http://127.0.0.1:5080/");
             }
             builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = null);
-            var app = builder.Build();
             var backEnd = new BackEnd(Path.Combine(AppContext.BaseDirectory, "data.json"));
+            builder.Services.AddSingleton(backEnd);
+            var app = builder.Build();
             app.Use(backEnd.Print);
             app.MapGet("/ECAAppManagerAPI/v2/AppConfiguration/GetAppConfigurations", backEnd.GetAppConfigurations);
             app.MapPost("/AppConfiguration/SaveScanDeviceId", backEnd.SaveScanDeviceId);
