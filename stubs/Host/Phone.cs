@@ -292,7 +292,8 @@ namespace AlvoNix.Host
                 var text = new StringBuilder();
                 var top = App.MainPage.Navigation.NavigationStack.LastOrDefault();
                 var page = ShownPage(App.MainPage);
-                text.AppendLine("[" + (top == page ? page.GetType().Name : top.GetType().Name + " > " + page.GetType().Name) + "]");
+                text.AppendLine("[" + (top == page ? page.GetType().Name : top.GetType().Name + " > " + page.GetType().Name) + "]"
+                    + (page.FlowDirection == FlowDirection.RightToLeft ? " right to left" : string.Empty));
                 foreach (var element in Shown(page))
                 {
                     var line = Describe(element);
@@ -364,7 +365,8 @@ namespace AlvoNix.Host
                 case WebView web:
                     return web.Source is UrlWebViewSource url ? "web: " + url.Url : null;
                 case ListView list:
-                    return string.Join(Environment.NewLine + "  ", Rows(list).Select(row => "row: " + RowText(row.Item3)));
+                    var rows = Rows(list).Select(row => "row: " + RowText(row.Item3)).ToList();
+                    return rows.Count == 0 ? null : string.Join(Environment.NewLine + "  ", rows);
                 default:
                     return null;
             }
