@@ -64,13 +64,13 @@ namespace AlvoNix
         public static string ENTER_CODE_HERE_LBL = "ENTERCODEMHERE";
         public static string ENTER_CODE_HERE_VAL = "";
         public static string NETWORK_ALERT_LBL = "NetworkAlert";
-        public static string NETWORK_ALERT_VAL = "";
+        public static string NETWORK_ALERT_VAL = "Please check your network connection.";
         public static string NO_SCAN_CODE_LBL = "NoScanCode";
         public static string NO_SCAN_CODE_VAL = "";
         public static string ENTER_CODE_LBL = "EnterCode";
         public static string ENTER_CODE_VAL = "";
         public static string ALERT_OK_LBL = "OK";
-        public static string ALERT_OK_VAL = "";
+        public static string ALERT_OK_VAL = "OK";
         public static string PRODUCT_LBL = "Product";
         public static string PRODUCT_VAL = "";
         public static string SCAN_CDOE_LBL = "Code";

@@ -21,7 +21,7 @@ namespace AlvoNix.Tests
     {
         protected static readonly string ServerUrl;
         protected static readonly BackEnd BackEnd;
-        readonly string dataFolder = Path.Combine(Path.GetTempPath(), "alvonix-test-" + Guid.NewGuid().ToString("N"));
+        protected readonly string DataFolder = Path.Combine(Path.GetTempPath(), "alvonix-test-" + Guid.NewGuid().ToString("N"));
         Phone phone;
 
         static HostTest()
@@ -39,7 +39,7 @@ namespace AlvoNix.Tests
         protected Phone Start(string platform = "Android")
         {
             phone?.Dispose();
-            phone = new Phone(dataFolder, platform);
+            phone = new Phone(DataFolder, platform);
             return phone;
         }
 
@@ -71,7 +71,10 @@ namespace AlvoNix.Tests
         {
             phone?.Dispose();
             Environment.SetEnvironmentVariable("ALVONIX_BASE_URL", ServerUrl);
-            Directory.Delete(dataFolder, true);
+            if (Directory.Exists(DataFolder))
+            {
+                Directory.Delete(DataFolder, true);
+            }
         }
     }
 }
