@@ -19,6 +19,7 @@ namespace AlvoNix.Host
 
         readonly Dictionary<MultiPage<Page>, Page> shownTabs = new Dictionary<MultiPage<Page>, Page>();
         readonly List<Question> questions = new List<Question>();
+        readonly HashSet<Page> watched = new HashSet<Page>();
 
         public MainLoop Loop { get; }
         public PlatformServices Platform { get; }
@@ -219,27 +220,30 @@ namespace AlvoNix.Host
         #region The phone's part of navigation
         /// <summary>
         /// Marks pages as shown on a platform, so their alerts reach the phone, and sends Appearing
-        /// and Disappearing on push, pop and tab change as a phone does.
+        /// and Disappearing as a phone does when the page on top changes (push, pop, removal) and
+        /// on tab change.
         /// </summary>
         void Watch(Page page)
         {
+            if (!watched.Add(page))
+            {
+                return;
+            }
             page.IsPlatformEnabled = true;
             if (page is NavigationPage navigation)
             {
-                navigation.Pushed += (sender, e) =>
+                var shownTop = navigation.CurrentPage;
+                navigation.PropertyChanged += (sender, e) =>
                 {
-                    Watch(e.Page);
-                    var stack = navigation.Navigation.NavigationStack;
-                    if (stack.Count > 1)
+                    if (e.PropertyName != NavigationPage.CurrentPageProperty.PropertyName || navigation.CurrentPage == shownTop)
                     {
-                        stack[stack.Count - 2].SendDisappearing();
+                        return;
                     }
-                    e.Page.SendAppearing();
-                };
-                navigation.Popped += (sender, e) =>
-                {
-                    e.Page.SendDisappearing();
-                    navigation.CurrentPage.SendAppearing();
+                    var previous = shownTop;
+                    shownTop = navigation.CurrentPage;
+                    Watch(shownTop);
+                    previous?.SendDisappearing();
+                    shownTop.SendAppearing();
                 };
                 foreach (var child in navigation.Pages)
                 {
