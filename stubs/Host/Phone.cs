@@ -17,7 +17,6 @@ namespace AlvoNix.Host
         static readonly TimeSpan IdleBound = TimeSpan.FromSeconds(15);
         static Dictionary<FieldInfo, object> processStart;
 
-        readonly Dictionary<MultiPage<Page>, Page> shownTabs = new Dictionary<MultiPage<Page>, Page>();
         readonly List<Question> questions = new List<Question>();
         readonly HashSet<Page> watched = new HashSet<Page>();
 
@@ -65,6 +64,11 @@ namespace AlvoNix.Host
         public Page TopPage => Loop.Invoke(() => ShownPage(App.MainPage));
 
         public string Alert => Loop.Invoke(() => questions.FirstOrDefault()?.ToString());
+
+        /// <summary>
+        /// The page on top of the navigation stack; the tabbed main page itself, not its tab.
+        /// </summary>
+        Page StackTop => App.MainPage.Navigation.NavigationStack.LastOrDefault();
 
         #region Commands
         /// <summary>
@@ -199,7 +203,7 @@ namespace AlvoNix.Host
 
         string Tab(string target)
         {
-            var tabs = App.MainPage.Navigation.NavigationStack.LastOrDefault() as MultiPage<Page>;
+            var tabs = StackTop as MultiPage<Page>;
             if (tabs == null)
             {
                 return "no tabs are shown";
@@ -252,12 +256,12 @@ namespace AlvoNix.Host
             }
             if (page is MultiPage<Page> tabs)
             {
-                shownTabs[tabs] = tabs.CurrentPage;
+                var shownTab = tabs.CurrentPage;
                 tabs.CurrentPageChanged += (sender, e) =>
                 {
-                    var previous = shownTabs[tabs];
-                    shownTabs[tabs] = tabs.CurrentPage;
-                    if (App.MainPage.Navigation.NavigationStack.LastOrDefault() == tabs)
+                    var previous = shownTab;
+                    shownTab = tabs.CurrentPage;
+                    if (StackTop == tabs)
                     {
                         previous?.SendDisappearing();
                         tabs.CurrentPage?.SendAppearing();
@@ -294,7 +298,7 @@ namespace AlvoNix.Host
             return Loop.Invoke(() =>
             {
                 var text = new StringBuilder();
-                var top = App.MainPage.Navigation.NavigationStack.LastOrDefault();
+                var top = StackTop;
                 var page = ShownPage(App.MainPage);
                 text.AppendLine("[" + (top == page ? page.GetType().Name : top.GetType().Name + " > " + page.GetType().Name) + "]"
                     + (page.FlowDirection == FlowDirection.RightToLeft ? " right to left" : string.Empty));
@@ -459,33 +463,30 @@ namespace AlvoNix.Host
         {
             readonly string text;
             readonly List<string> buttons;
-            readonly Func<string, bool> answer;
+            readonly Action<string> answer;
 
             public Question(AlertArguments alert)
             {
                 text = string.Join(" ", new[] { alert.Title, alert.Message }.Where(t => !string.IsNullOrEmpty(t)));
                 buttons = new[] { alert.Accept, alert.Cancel }.Where(b => b != null).ToList();
-                answer = button =>
-                {
-                    alert.SetResult(button == alert.Accept);
-                    return true;
-                };
+                answer = button => alert.SetResult(button == alert.Accept);
             }
 
             public Question(ActionSheetArguments sheet)
             {
                 text = sheet.Title ?? string.Empty;
                 buttons = sheet.Buttons.Concat(new[] { sheet.Destruction, sheet.Cancel }).Where(b => b != null).ToList();
-                answer = button =>
-                {
-                    sheet.SetResult(button);
-                    return true;
-                };
+                answer = sheet.SetResult;
             }
 
             public bool Answer(string button)
             {
-                return buttons.Contains(button) && answer(button);
+                if (!buttons.Contains(button))
+                {
+                    return false;
+                }
+                answer(button);
+                return true;
             }
 
             public override string ToString()
