@@ -7,7 +7,7 @@ namespace AlvoNix
     /// </summary>
     public class CustomRoundedLayout : StackLayout
     {
-        public static readonly BindableProperty IsFavProperty = BindableProperty.Create(nameof(IsFav), typeof(bool), typeof(CustomRoundedButton), defaultValue: false);
+        public static readonly BindableProperty IsFavProperty = BindableProperty.Create(nameof(IsFav), typeof(bool), typeof(CustomRoundedLayout), defaultValue: false);
 
         public bool IsFav
         {

@@ -261,8 +261,8 @@ namespace AlvoNix
                 languageData.Add("GoToFeedback", "Do you want to provide any feedback on this scan?");
                 // These keys are matched against CONTACT_NUMBER_LBL, ABOUT_SCHEME_LBL and
                 // EMAIL_LBL only by exact string equality.
-                languageData.Add("Contact Number", "Contact Number");
-                languageData.Add("About the scheme", "About the scheme");
+                languageData.Add("Contactnumber", "Contact Number");
+                languageData.Add("Aboutthescheme", "About the scheme");
                 languageData.Add("Email", "Email");
 
             }
@@ -289,6 +289,16 @@ namespace AlvoNix
                 languageData.Add("Brand", "Marque");
                 languageData.Add("Type", "Type");
                 languageData.Add("GoToFeedback", "Voulez-vous fournir des commentaires sur cette analyse?");
+            }
+
+            // A key the branch does not give keeps the text already loaded, so LoadLanguage finds
+            // every key it reads.
+            foreach (var field in typeof(LanguageConstants).GetFields())
+            {
+                if (field.Name.EndsWith("_LBL") && !languageData.ContainsKey((string)field.GetValue(null)))
+                {
+                    languageData.Add((string)field.GetValue(null), (string)typeof(LanguageConstants).GetField(field.Name.Replace("_LBL", "_VAL")).GetValue(null));
+                }
             }
 
             // Runs after the direction flag and the dictionary are both set. It replaces the _VAL

@@ -61,7 +61,7 @@ namespace AlvoNix
 
         /// <summary>
         /// This is async void, so no caller can observe a failure. Any exception, including one
-        /// from an alert, ends up in the empty catch.
+        /// from an alert, ends up in the catch, which hides the progress indicator.
         /// </summary>
         public async void ExecuteOpenLoginClicked()
         {
@@ -139,6 +139,8 @@ namespace AlvoNix
             }
             catch (Exception)
             {
+                DependencyService.Get<IProgressService>().HideProgress();
+                IsBusy = false;
             }
         }
 

@@ -61,8 +61,11 @@ namespace AlvoNix
                 InfoWebView.WidthRequest = Configuration.ScreenWidth;
                 InfoWebView.Source = URLConstants.SUBMIT_FEDBACK_VAL;
                 InfoWebView.Reload();
-                // These handlers are added on every OnAppearing in feedback mode, so a page that
-                // appears twice runs each handler twice.
+                // These handlers are removed before they are added on every OnAppearing in
+                // feedback mode, so a page that appears twice still runs each handler once.
+                InfoWebView.Navigating -= NoCodesWebView_Navigating;
+                InfoWebView.Navigated -= NoCodesWebView_Navigated;
+                InfoWebView.ReloadRequested -= NoCodesWebView_ReloadRequested;
                 InfoWebView.Navigating += NoCodesWebView_Navigating;
                 InfoWebView.Navigated += NoCodesWebView_Navigated;
                 InfoWebView.ReloadRequested += NoCodesWebView_ReloadRequested;

@@ -28,7 +28,7 @@ namespace AlvoNix
             {
                 headerLayout.Padding = new Thickness(0, phoneXTopPadding, 0, 0);
             }
-            if (Device.Idiom == TargetIdiom.Tablet)
+            else if (Device.Idiom == TargetIdiom.Tablet)
             {
                 if(Device.RuntimePlatform == "iOS")
                 {

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Microsoft.AppCenter.Analytics;
 using Xamarin.Essentials;
 
@@ -113,7 +114,8 @@ namespace AlvoNix
                 if (Configuration.IsNetworkAvailable())
                 {
                     // Scanning is paused during the request so that a scan cannot start while the
-                    // progress indicator is shown; every failure path below resumes it.
+                    // progress indicator is shown; the language's load and every failure path below
+                    // resume it, and language selection resumes it when this page appears again.
                     PauseScanning();
                     var identifier = DependencyService.Get<ISettingService>().GetIdentifier();
                     DependencyService.Get<IProgressService>().ShowProgress("");
@@ -136,6 +138,7 @@ namespace AlvoNix
                             if (selectedLanguages != null && selectedLanguages.Count > 0)
                             {
                                 LoadLanguageBasedContent(selectedLanguages[0]);
+                                ResumeScanning();
                                 // The language list is stored only after the content is loaded,
                                 // and only on this path, so an empty list still means no language
                                 // has been applied.
@@ -190,7 +193,11 @@ namespace AlvoNix
                 DependencyService.Get<IProgressService>().HideProgress();
                 IsBusy = false;
                 Configuration.IsLTR = true;
-
+                // A load that fails offers the same retry as a missing response.
+                if (!await DisplayAlert("", Configuration.NO_LANGUAGES_ALERT_DEFAULT, null, Configuration.NO_LANGUAGES_ALERT_OK))
+                {
+                    await GetAppConfigurations();
+                }
             }
 
         }
@@ -212,10 +219,9 @@ namespace AlvoNix
                         var location = await Geolocation.GetLastKnownLocationAsync();
                         if (location != null)
                         {
-                            // The doubles are formatted with the current culture, so a locale that
-                            // uses a comma as its decimal mark yields a value such as "1,5,2,5"
-                            // instead of "1.5,2.5".
-                            dto.ScanLocation = location.Latitude.ToString() + "," + location.Longitude.ToString();
+                            // The doubles are formatted with the invariant culture, so a locale that
+                            // uses a comma as its decimal mark still yields "1.5,2.5".
+                            dto.ScanLocation = location.Latitude.ToString(CultureInfo.InvariantCulture) + "," + location.Longitude.ToString(CultureInfo.InvariantCulture);
                         }
                     }
                     catch (Exception)
@@ -230,11 +236,13 @@ namespace AlvoNix
                     var ScanCodeClientSecret = DependencyService.Get<ISettingService>().GetValueOrDefault("ScanCodeClientSecret", string.Empty);
 
                     // All three stored values must be non-empty before a request is sent; if any
-                    // is missing the user is told to contact an admin, and nothing here hides the
-                    // progress indicator or resumes scanning.
+                    // is missing the progress indicator is hidden, the user is told to contact an
+                    // admin, and scanning resumes.
                     if (string.IsNullOrEmpty(ScanCodeEndPoint) || string.IsNullOrEmpty(ScanCodeClientId) || string.IsNullOrEmpty(ScanCodeClientSecret))
                     {
+                        DependencyService.Get<IProgressService>().HideProgress();
                         await DisplayAlert("", LanguageConstants.CONTACT_ADMIN_VAL, LanguageConstants.ALERT_OK_VAL);
+                        ResumeScanning();
                     }
                     else
                     {
@@ -343,6 +351,8 @@ namespace AlvoNix
             {
                 Configuration.IssuePath = Configuration.IssuePath + "Exception = " + ex.Message;
                 DependencyService.Get<IProgressService>().HideProgress();
+                await scannerView.DisplayAlert("", LanguageConstants.NO_SCAN_CODE_VAL, null, LanguageConstants.ALERT_OK_VAL);
+                scannerView.ResumeScanning();
             }
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 using AlvoNix.Models;
 using AlvoNix.Services;
@@ -68,12 +69,12 @@ namespace AlvoNix.ViewModels
                         try
                         {
                             var location = await Xamarin.Essentials.Geolocation.GetLastKnownLocationAsync();
-                            // Sent as "latitude,longitude" in the device culture's number format.
+                            // Sent as "latitude,longitude" in the invariant number format.
                             // When no location is known the field keeps whatever ConstructScanDTO
                             // set.
                             if (location != null)
-                                dto.ScanLocation = location.Latitude.ToString() + "," +
-                                    location.Longitude.ToString();
+                                dto.ScanLocation = location.Latitude.ToString(CultureInfo.InvariantCulture) + "," +
+                                    location.Longitude.ToString(CultureInfo.InvariantCulture);
                         }
                         catch (Exception)
                         {
@@ -136,8 +137,9 @@ namespace AlvoNix.ViewModels
                 DependencyService.Get<IProgressService>().HideProgress();
                 IsBusy = false;
                 // After an exception the result page is opened with an empty code, so the failed
-                // input is not shown.
+                // input is not shown, and as the error variant, as the check did not finish.
                 ScanCode = string.Empty;
+                Configuration.IsErrorResponse = true;
                 await navigationRef.PushAsync(new ScanResultsNegativeView(ScanCode, false));
             }
             IsBusy = false;

@@ -94,8 +94,12 @@ namespace AlvoNix.ViewModels
                 DependencyService.Get<IProgressService>().HideProgress();
                 IsBusy = false;
                 // Any failure falls back to left-to-right layout, because no language direction
-                // could be read.
+                // could be read, and offers the same retry as a missing response.
                 Configuration.IsLTR = true;
+                if (!await languageSelectionView.DisplayAlert("", Configuration.NO_LANGUAGES_ALERT_DEFAULT, null, Configuration.NO_LANGUAGES_ALERT_OK))
+                {
+                    await GetAppConfigurations();
+                }
             }
             IsBusy = false;
         }

@@ -185,6 +185,7 @@ namespace AlvoNix.ViewModels
                 DependencyService.Get<IProgressService>().HideProgress();
                 IsBusy = false;
                 Configuration.IsLTR = true;
+                await menuCustomizedView.DisplayAlert("", LanguageConstants.APPMANAGER_NOT_AVAILABLE_VAL, LanguageConstants.ALERT_OK_VAL);
             }
             IsBusy = false;
         }
@@ -276,7 +277,7 @@ namespace AlvoNix.ViewModels
             }
         }
 
-        public void ExecuteOpenSchemeClicked()
+        public async void ExecuteOpenSchemeClicked()
         {
             if (IsBusy)
                 return;
@@ -287,7 +288,7 @@ namespace AlvoNix.ViewModels
             if (Device.RuntimePlatform == Device.Android)
                 Device.OpenUri(new System.Uri(URLConstants.SCHEME_INFO_VAL));
             else
-                navigationRef.PushAsync(new MenuSctionDetailsView(false));
+                await navigationRef.PushAsync(new MenuSctionDetailsView(false));
             IsBusy = false;
         }
 
@@ -316,13 +317,13 @@ namespace AlvoNix.ViewModels
             }
         }
 
-        public void ExecuteOpenTermsAndConditionsClicked()
+        public async void ExecuteOpenTermsAndConditionsClicked()
         {
             if (IsBusy)
                 return;
             IsBusy = true;
             Analytics.TrackEvent("Terms And Conditions Tapped");
-            navigationRef.PushAsync(new TermsAndConditionsView(true));
+            await navigationRef.PushAsync(new TermsAndConditionsView(true));
             IsBusy = false;
         }
 
@@ -355,7 +356,7 @@ namespace AlvoNix.ViewModels
             if (_tapCount == TAP_COUNT_TRESHOLD && string.IsNullOrEmpty
                 (DependencyService.Get<ISettingService>().GetValueOrDefault("IsShowDeviceId", string.Empty)))
             {
-                Analytics.TrackEvent("Terms And Conditions Tapped");
+                Analytics.TrackEvent("ShowDeviceID Tapped");
                 menuCustomizedView.ShowDeviceID();
             }
         }

@@ -320,7 +320,7 @@ namespace AlvoNix.ViewModels
         /// On Android the scheme page opens outside the app through the URI. Other platforms push
         /// it as an in-app page.
         /// </summary>
-        public void ExecuteOpenSchemeClicked()
+        public async void ExecuteOpenSchemeClicked()
         {
             if (IsBusy)
             {
@@ -335,7 +335,7 @@ namespace AlvoNix.ViewModels
             else
             {
                
-                navigationRef.PushAsync(new MenuSctionDetailsView(false));
+                await navigationRef.PushAsync(new MenuSctionDetailsView(false));
             }
             IsBusy = false;
         }
@@ -371,7 +371,7 @@ namespace AlvoNix.ViewModels
             get { return termsAndConditionsClicked ?? (termsAndConditionsClicked = new Command(ExecuteOpenTermsAndConditionsClicked)); }
         }
 
-        public void ExecuteOpenTermsAndConditionsClicked()
+        public async void ExecuteOpenTermsAndConditionsClicked()
         {
             if (IsBusy)
             {
@@ -379,7 +379,7 @@ namespace AlvoNix.ViewModels
             }
             IsBusy = true;
             Analytics.TrackEvent("Terms And Conditions Tapped");
-            navigationRef.PushAsync(new TermsAndConditionsView(true));
+            await navigationRef.PushAsync(new TermsAndConditionsView(true));
             IsBusy = false;
         }
 
@@ -412,7 +412,7 @@ namespace AlvoNix.ViewModels
             // ID is shown only while the IsShowDeviceId setting is empty.
             if (_tapCount == TAP_COUNT_TRESHOLD&&String.IsNullOrEmpty(DependencyService.Get<ISettingService>().GetValueOrDefault("IsShowDeviceId", string.Empty)))
             {
-                Analytics.TrackEvent("Terms And Conditions Tapped");
+                Analytics.TrackEvent("ShowDeviceID Tapped");
                 menuView.ShowDeviceID();
                 
             }

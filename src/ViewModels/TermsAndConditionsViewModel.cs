@@ -179,6 +179,11 @@ namespace AlvoNix.ViewModels
                 IsBusy = false;
 
                 Configuration.IsLTR = true;
+                // A load that fails offers the same retry as a missing response.
+                if (!await termsAndConditionsView.DisplayAlert("", Configuration.NO_LANGUAGES_ALERT_DEFAULT, null, Configuration.NO_LANGUAGES_ALERT_OK))
+                {
+                    await GetAppConfigurations();
+                }
             }
 
             IsBusy = false;

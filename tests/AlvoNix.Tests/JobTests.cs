@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using AlvoNix.Views;
+using Xamarin.Forms;
 using Xunit;
 
 namespace AlvoNix.Tests
@@ -89,6 +90,23 @@ namespace AlvoNix.Tests
             phone.Run("answer OK");
             phone.Run("scan PK7301550001");
             Assert.IsType<ScanResultsNegativeView>(phone.TopPage);
+            phone.Run("back");
+            var picker = phone.Loop.Invoke(() => phone.App.MainPage.Navigation.NavigationStack.OfType<MainPage>().Single()
+                .Children.OfType<ScannerView>().Single().FindByName<PickerView>("PickerView"));
+            phone.Loop.Invoke(() => { picker.Delegate.DidScan("qr", null); });
+            phone.Run("show");
+            Assert.Equal("Unable to scan code. [OK]", phone.Alert);
+            phone.Run("answer OK");
+            phone.Settings.AddOrUpdateValue("ScanCodeEndPoint", "");
+            for (var scan = 0; scan < 2; scan++)
+            {
+                phone.Run("scan PK7301558820");
+                Assert.Equal("Please contact the administrator. [OK]", phone.Alert);
+                phone.Run("answer OK");
+            }
+            phone = Start("iOS");
+            phone.Run("scan PK7301558820");
+            Assert.IsType<ScanResultsView>(phone.TopPage);
         }
 
         [Fact]

@@ -49,6 +49,9 @@ namespace AlvoNix.Tests
             Assert.Equal("https://scheme.example/info", URLConstants.SCHEME_INFO_VAL);
             Assert.Equal("", URLConstants.SUBMIT_FEDBACK_VAL);
             Assert.Null(URLConstants.TERMS_AND_CONDITIONS_VAL);
+            LanguageConstants.LoadLanguageContent(1);
+            Assert.Equal("Contact Number", LanguageConstants.CONTACT_NUMBER_VAL);
+            Assert.Equal("text of CustomsClearanceDate", LanguageConstants.CLEARANCE_DATE_VAL);
         }
 
         [Fact]
