@@ -295,9 +295,10 @@ namespace AlvoNix
             // every key it reads.
             foreach (var field in typeof(LanguageConstants).GetFields())
             {
-                if (field.Name.EndsWith("_LBL") && !languageData.ContainsKey((string)field.GetValue(null)))
+                var key = field.GetValue(null) as string;
+                if (field.Name.EndsWith("_LBL") && !languageData.ContainsKey(key))
                 {
-                    languageData.Add((string)field.GetValue(null), (string)typeof(LanguageConstants).GetField(field.Name.Replace("_LBL", "_VAL")).GetValue(null));
+                    languageData.Add(key, (string)typeof(LanguageConstants).GetField(field.Name.Replace("_LBL", "_VAL")).GetValue(null));
                 }
             }
 

@@ -280,7 +280,10 @@ namespace AlvoNix.Host
             Console.WriteLine("alert: " + question);
         }
 
-        PickerView FindScanner()
+        /// <summary>
+        /// The scanner tab's camera view; call it on the main loop.
+        /// </summary>
+        public PickerView FindScanner()
         {
             return App.MainPage.Navigation.NavigationStack.OfType<MultiPage<Page>>()
                 .SelectMany(tabs => tabs.Children).OfType<ScannerView>()

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using AlvoNix.Views;
-using Xamarin.Forms;
 using Xunit;
 
 namespace AlvoNix.Tests
@@ -91,8 +90,7 @@ namespace AlvoNix.Tests
             phone.Run("scan PK7301550001");
             Assert.IsType<ScanResultsNegativeView>(phone.TopPage);
             phone.Run("back");
-            var picker = phone.Loop.Invoke(() => phone.App.MainPage.Navigation.NavigationStack.OfType<MainPage>().Single()
-                .Children.OfType<ScannerView>().Single().FindByName<PickerView>("PickerView"));
+            var picker = phone.Loop.Invoke(phone.FindScanner);
             phone.Loop.Invoke(() => { picker.Delegate.DidScan("qr", null); });
             phone.Run("show");
             Assert.Equal("Unable to scan code. [OK]", phone.Alert);
