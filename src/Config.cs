@@ -14,12 +14,12 @@ namespace AlvoNix
         /// This is a public, writable static that each getter reads on every access, so changing it
         /// at runtime changes every value read after the change.
         /// </summary>
-        public static EnvironmentType _activEnvironmentTypeenvironment = EnvironmentType.Prod;
+        public static EnvironmentType _activeEnvironment = EnvironmentType.Prod;
         public static string BaseUrl
         {
             get
             {
-                switch (_activEnvironmentTypeenvironment)
+                switch (_activeEnvironment)
                 {
                     case EnvironmentType.Dev: return "http://dev-api.example/";
                     case EnvironmentType.UAT: return "https://uat.example/";
@@ -39,7 +39,7 @@ namespace AlvoNix
         {
             get
             {
-                switch (_activEnvironmentTypeenvironment)
+                switch (_activeEnvironment)
                 {
                     case EnvironmentType.UAT: return "<PROD_CLIENT_ID>";
                     case EnvironmentType.Dev: return "<DEV_CLIENT_ID>";
@@ -53,7 +53,7 @@ namespace AlvoNix
         {
             get
             {
-                switch (_activEnvironmentTypeenvironment)
+                switch (_activeEnvironment)
                 {
                     case EnvironmentType.UAT: return "<PROD_CLIENT_SECRET>";
                     case EnvironmentType.Dev: return "<DEV_CLIENT_SECRET>";
@@ -79,7 +79,7 @@ namespace AlvoNix
         {
             get
             {
-                switch (_activEnvironmentTypeenvironment)
+                switch (_activeEnvironment)
                 {
                     case EnvironmentType.Dev: return "ScanCode/Savedetails";
                     case EnvironmentType.UAT: return "v2/ScanCode/Savedetails";
@@ -97,7 +97,7 @@ namespace AlvoNix
         {
             get
             {
-                switch (_activEnvironmentTypeenvironment)
+                switch (_activeEnvironment)
                 {
                     case EnvironmentType.Dev: return "ECAAppManagerAPI/v2/AppConfiguration/GetAppConfigurations?AppPackageId=";
                     case EnvironmentType.UAT: return "ECAAppManagerAPI/v2/AppConfiguration/GetAppConfigurations?AppPackageId=";
