@@ -69,13 +69,13 @@ namespace AlvoNix
         /// <summary>
         /// These defaults equal the values loaded in the constructor.
         /// </summary>
-        public static string COLOR_CODE1 = "#B5001C";
-        public static string COLOR_CODE2 = "#000000";
-        public static string COLOR_CODE3 = "#FFFFFF";
-        public static string COLOR_CODE4 = "#000000";
-        public static string COLOR_CODE5 = "#FF0000";
-        public static string COLOR_CODE6 = "#00FF00";
-        public static string COLOR_CODE7 = "#58595B";
+        public static string HEADER_FOOTER_BG_COLOR_CODE = "#B5001C";
+        public static string MENU_SECTION_FOOTER_ICON_SELECTED_COLOR_CODE = "#000000";
+        public static string PAGE_BG_COLOR_CODE = "#FFFFFF";
+        public static string TEXT_SCANNER_BG_CODE = "#000000";
+        public static string NEGATIVE_RESPONSE_BG_COLOR_CODE = "#FF0000";
+        public static string POSITIVE_RESPONSE_BG_COLOR_CODE = "#00FF00";
+        public static string MENU_STYLING_BG_COLOR_CODE = "#58595B";
 
         public ColourConstants()
         {
@@ -83,18 +83,17 @@ namespace AlvoNix
 
         /// <summary>
         /// Every key must be present, or the Dictionary indexer throws KeyNotFoundException. Keys
-        /// must match exactly as spelled, including "POSTIVIE". Negative maps to COLOR_CODE5 and
-        /// positive to COLOR_CODE6.
+        /// must match exactly as spelled, including "POSTIVIE" for the positive colour.
         /// </summary>
         public static void LoadColors(Dictionary<string, string> data)
         {
-            ColourConstants.COLOR_CODE1 = data["HEADER_FOOTER_BG_COLOR_CODE"];
-            ColourConstants.COLOR_CODE2 = data["MENU_SECTION_FOOTER_ICON_SELECTED_COLOR_CODE"];
-            ColourConstants.COLOR_CODE3 = data["PAGE_BG_COLOR_CODE"];
-            ColourConstants.COLOR_CODE4 = data["TEXT_SCANNER_BG_CODE"];
-            ColourConstants.COLOR_CODE5 = data["NEGATIVE_RESPONSE_BG_COLOR_CODE"];
-            ColourConstants.COLOR_CODE6 = data["POSTIVIE_RESPONSE_BG_COLOR_CODE"];
-            ColourConstants.COLOR_CODE7 = data["MENU_STYLING_BG_COLOR_CODE"];
+            ColourConstants.HEADER_FOOTER_BG_COLOR_CODE = data["HEADER_FOOTER_BG_COLOR_CODE"];
+            ColourConstants.MENU_SECTION_FOOTER_ICON_SELECTED_COLOR_CODE = data["MENU_SECTION_FOOTER_ICON_SELECTED_COLOR_CODE"];
+            ColourConstants.PAGE_BG_COLOR_CODE = data["PAGE_BG_COLOR_CODE"];
+            ColourConstants.TEXT_SCANNER_BG_CODE = data["TEXT_SCANNER_BG_CODE"];
+            ColourConstants.NEGATIVE_RESPONSE_BG_COLOR_CODE = data["NEGATIVE_RESPONSE_BG_COLOR_CODE"];
+            ColourConstants.POSITIVE_RESPONSE_BG_COLOR_CODE = data["POSTIVIE_RESPONSE_BG_COLOR_CODE"];
+            ColourConstants.MENU_STYLING_BG_COLOR_CODE = data["MENU_STYLING_BG_COLOR_CODE"];
         }
     }
 }

@@ -71,8 +71,8 @@ namespace AlvoNix
 
         void LoadColorSpecifications()
         {
-            headerLayout.BackgroundColor = Color.FromHex(ColourConstants.COLOR_CODE1);
-            ScanCode.BorderColor = Color.FromHex(ColourConstants.COLOR_CODE2);
+            headerLayout.BackgroundColor = Color.FromHex(ColourConstants.HEADER_FOOTER_BG_COLOR_CODE);
+            ScanCode.BorderColor = Color.FromHex(ColourConstants.MENU_SECTION_FOOTER_ICON_SELECTED_COLOR_CODE);
         }
 
         //to set the language of the page as set by the User

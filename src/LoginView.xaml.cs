@@ -64,9 +64,9 @@ namespace AlvoNix
         #region Load
         private void LoadColorSpecifications()
         {
-            this.headerLayout.BackgroundColor = Color.FromHex(ColourConstants.COLOR_CODE1);
-            this.userEntry.BorderColor = Color.FromHex(ColourConstants.COLOR_CODE2);
-            this.passEntry.BorderColor = Color.FromHex(ColourConstants.COLOR_CODE2);
+            this.headerLayout.BackgroundColor = Color.FromHex(ColourConstants.HEADER_FOOTER_BG_COLOR_CODE);
+            this.userEntry.BorderColor = Color.FromHex(ColourConstants.MENU_SECTION_FOOTER_ICON_SELECTED_COLOR_CODE);
+            this.passEntry.BorderColor = Color.FromHex(ColourConstants.MENU_SECTION_FOOTER_ICON_SELECTED_COLOR_CODE);
         }
 
         private void LoadLanguageSpecificContent()
@@ -82,8 +82,8 @@ namespace AlvoNix
             this.passLabel.Text = LanguageConstants.PWD_VAL;
 
             // Border colours are reapplied on each appearance, repeating what the constructor set.
-            this.userEntry.BorderColor = Color.FromHex(ColourConstants.COLOR_CODE2);
-            this.passEntry.BorderColor = Color.FromHex(ColourConstants.COLOR_CODE2);
+            this.userEntry.BorderColor = Color.FromHex(ColourConstants.MENU_SECTION_FOOTER_ICON_SELECTED_COLOR_CODE);
+            this.passEntry.BorderColor = Color.FromHex(ColourConstants.MENU_SECTION_FOOTER_ICON_SELECTED_COLOR_CODE);
         }
         #endregion
 

@@ -41,11 +41,11 @@ namespace AlvoNix
             nocodePresentView.IconImageSource = "nocodes.png";
             this.On<Xamarin.Forms.PlatformConfiguration.Android>().SetToolbarPlacement(ToolbarPlacement.Bottom);
 
-            this.SelectedTabColor = Color.FromHex(ColourConstants.COLOR_CODE2);
+            this.SelectedTabColor = Color.FromHex(ColourConstants.MENU_SECTION_FOOTER_ICON_SELECTED_COLOR_CODE);
 
-            this.UnselectedTabColor = Color.FromHex(ColourConstants.COLOR_CODE3);
+            this.UnselectedTabColor = Color.FromHex(ColourConstants.PAGE_BG_COLOR_CODE);
 
-            this.BarBackgroundColor = Color.FromHex(ColourConstants.COLOR_CODE1);
+            this.BarBackgroundColor = Color.FromHex(ColourConstants.HEADER_FOOTER_BG_COLOR_CODE);
             this.Children.Add(menuView);
 
             this.Children.Add(scannerView);

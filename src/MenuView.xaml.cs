@@ -112,11 +112,11 @@ namespace AlvoNix
 
         private void LoadColorSpecifications()
         {
-            this.headerLayout.BackgroundColor = Color.FromHex(ColourConstants.COLOR_CODE1);
+            this.headerLayout.BackgroundColor = Color.FromHex(ColourConstants.HEADER_FOOTER_BG_COLOR_CODE);
 
-            this.prefBox.BackgroundColor = Color.FromHex(ColourConstants.COLOR_CODE2);
-            this.helpBox.BackgroundColor = Color.FromHex(ColourConstants.COLOR_CODE2);
-            this.aboutBox.BackgroundColor = Color.FromHex(ColourConstants.COLOR_CODE2);
+            this.prefBox.BackgroundColor = Color.FromHex(ColourConstants.MENU_SECTION_FOOTER_ICON_SELECTED_COLOR_CODE);
+            this.helpBox.BackgroundColor = Color.FromHex(ColourConstants.MENU_SECTION_FOOTER_ICON_SELECTED_COLOR_CODE);
+            this.aboutBox.BackgroundColor = Color.FromHex(ColourConstants.MENU_SECTION_FOOTER_ICON_SELECTED_COLOR_CODE);
         }
 
         public void LoadLanguageSpecificContent()

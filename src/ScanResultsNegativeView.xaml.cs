@@ -57,14 +57,14 @@ namespace AlvoNix
 
         private void LoadColorSpecifications()
         {
-            headerLayout.BackgroundColor = Color.FromHex(ColourConstants.COLOR_CODE1);
-            productInfoLayout.BorderColor = Color.FromHex(ColourConstants.COLOR_CODE2);
-            categoryLayout.BorderColor = Color.FromHex(ColourConstants.COLOR_CODE2);
-            commentsEditor.BorderColor = Color.FromHex(ColourConstants.COLOR_CODE2);
-            codeLbl.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            CodeValue.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            gotoFeedbackLbl.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            colorLayout.BackgroundColor = Color.FromHex(ColourConstants.COLOR_CODE5);
+            headerLayout.BackgroundColor = Color.FromHex(ColourConstants.HEADER_FOOTER_BG_COLOR_CODE);
+            productInfoLayout.BorderColor = Color.FromHex(ColourConstants.MENU_SECTION_FOOTER_ICON_SELECTED_COLOR_CODE);
+            categoryLayout.BorderColor = Color.FromHex(ColourConstants.MENU_SECTION_FOOTER_ICON_SELECTED_COLOR_CODE);
+            commentsEditor.BorderColor = Color.FromHex(ColourConstants.MENU_SECTION_FOOTER_ICON_SELECTED_COLOR_CODE);
+            codeLbl.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            CodeValue.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            gotoFeedbackLbl.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            colorLayout.BackgroundColor = Color.FromHex(ColourConstants.NEGATIVE_RESPONSE_BG_COLOR_CODE);
         }
 
         private void LoadLanguageSpecificContent()

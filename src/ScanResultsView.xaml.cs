@@ -120,55 +120,55 @@ namespace AlvoNix
             // The theme colours override the header red and the black label text declared in the
             // XAML. Every card is themed, including the hidden ones, so whichever card shows looks
             // the same.
-            headerLayout.BackgroundColor = Color.FromHex(ColourConstants.COLOR_CODE1);
-            productInfoLayout.BorderColor = Color.FromHex(ColourConstants.COLOR_CODE2);
-            productInfoPackPhysicalLayout.BorderColor = Color.FromHex(ColourConstants.COLOR_CODE2);
-            productInfoPackDigitalLayout.BorderColor = Color.FromHex(ColourConstants.COLOR_CODE2);
+            headerLayout.BackgroundColor = Color.FromHex(ColourConstants.HEADER_FOOTER_BG_COLOR_CODE);
+            productInfoLayout.BorderColor = Color.FromHex(ColourConstants.MENU_SECTION_FOOTER_ICON_SELECTED_COLOR_CODE);
+            productInfoPackPhysicalLayout.BorderColor = Color.FromHex(ColourConstants.MENU_SECTION_FOOTER_ICON_SELECTED_COLOR_CODE);
+            productInfoPackDigitalLayout.BorderColor = Color.FromHex(ColourConstants.MENU_SECTION_FOOTER_ICON_SELECTED_COLOR_CODE);
 
-            codeLbl.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            codeValue.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
+            codeLbl.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            codeValue.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
 
-            manufacturerLbl.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            manufacturerValue.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
+            manufacturerLbl.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            manufacturerValue.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
 
-            originLbl.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            originValue.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
+            originLbl.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            originValue.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
 
-            prodDateLbl.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            prodDateValue.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
+            prodDateLbl.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            prodDateValue.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
 
-            customsLbl.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            customsValue.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
+            customsLbl.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            customsValue.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
 
-            dateLbl.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            dateValue.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
+            dateLbl.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            dateValue.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
 
-            codeDigitalLbl.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            codeDigitalValue.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            descDigitalLbl.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            descDigitalValue.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            manufaturerDigitalLbl.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            manufaturerDigitalValue.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            originDigitalLbl.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            originDigitalValue.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            dateDigitalLbl.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            dateDigitalValue.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            customsDigitalLbl.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            customsDigitalValue.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            cleranceDigitalLbl.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            cleranceDigitalValue.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            codePackLbl.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            CodePackValue.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            descPackLbl.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            descPackValue.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            manufacturerPackLbl.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            manufacturerPackValue.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            originPackLbl.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            originPackValue.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            prodDatePackLbl.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
-            prodDatePackValue.TextColor = Color.FromHex(ColourConstants.COLOR_CODE4);
+            codeDigitalLbl.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            codeDigitalValue.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            descDigitalLbl.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            descDigitalValue.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            manufaturerDigitalLbl.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            manufaturerDigitalValue.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            originDigitalLbl.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            originDigitalValue.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            dateDigitalLbl.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            dateDigitalValue.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            customsDigitalLbl.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            customsDigitalValue.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            cleranceDigitalLbl.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            cleranceDigitalValue.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            codePackLbl.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            CodePackValue.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            descPackLbl.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            descPackValue.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            manufacturerPackLbl.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            manufacturerPackValue.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            originPackLbl.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            originPackValue.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            prodDatePackLbl.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
+            prodDatePackValue.TextColor = Color.FromHex(ColourConstants.TEXT_SCANNER_BG_CODE);
             // This fills the band behind the tick image.
-            colorLayout.BackgroundColor = Color.FromHex(ColourConstants.COLOR_CODE6);
+            colorLayout.BackgroundColor = Color.FromHex(ColourConstants.POSITIVE_RESPONSE_BG_COLOR_CODE);
            
         }
 

@@ -117,17 +117,17 @@ namespace AlvoNix.Views
 
         private void LoadColorSpecifications()
         {
-            headerLayout.BackgroundColor = Color.FromHex(ColourConstants.COLOR_CODE1);
-            prefBox.BackgroundColor = Color.FromHex(ColourConstants.COLOR_CODE2);
-            helpBox.BackgroundColor = Color.FromHex(ColourConstants.COLOR_CODE2);
-            aboutSchemeBox.BackgroundColor = Color.FromHex(ColourConstants.COLOR_CODE2);
+            headerLayout.BackgroundColor = Color.FromHex(ColourConstants.HEADER_FOOTER_BG_COLOR_CODE);
+            prefBox.BackgroundColor = Color.FromHex(ColourConstants.MENU_SECTION_FOOTER_ICON_SELECTED_COLOR_CODE);
+            helpBox.BackgroundColor = Color.FromHex(ColourConstants.MENU_SECTION_FOOTER_ICON_SELECTED_COLOR_CODE);
+            aboutSchemeBox.BackgroundColor = Color.FromHex(ColourConstants.MENU_SECTION_FOOTER_ICON_SELECTED_COLOR_CODE);
             //other background colors
-            contactNumberLayout.BackgroundColor = Color.FromHex(ColourConstants.COLOR_CODE7);
-            emailLayout.BackgroundColor = Color.FromHex(ColourConstants.COLOR_CODE7);
-            termsAndConditionsLayout.BackgroundColor = Color.FromHex(ColourConstants.COLOR_CODE7);
-            languageLayout.BackgroundColor = Color.FromHex(ColourConstants.COLOR_CODE7);
-            howtoVerifyLayout.BackgroundColor = Color.FromHex(ColourConstants.COLOR_CODE7);
-            schemeInfoLayout.BackgroundColor = Color.FromHex(ColourConstants.COLOR_CODE7);
+            contactNumberLayout.BackgroundColor = Color.FromHex(ColourConstants.MENU_STYLING_BG_COLOR_CODE);
+            emailLayout.BackgroundColor = Color.FromHex(ColourConstants.MENU_STYLING_BG_COLOR_CODE);
+            termsAndConditionsLayout.BackgroundColor = Color.FromHex(ColourConstants.MENU_STYLING_BG_COLOR_CODE);
+            languageLayout.BackgroundColor = Color.FromHex(ColourConstants.MENU_STYLING_BG_COLOR_CODE);
+            howtoVerifyLayout.BackgroundColor = Color.FromHex(ColourConstants.MENU_STYLING_BG_COLOR_CODE);
+            schemeInfoLayout.BackgroundColor = Color.FromHex(ColourConstants.MENU_STYLING_BG_COLOR_CODE);
         }
 
         /// <summary>
