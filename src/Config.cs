@@ -118,8 +118,8 @@ namespace AlvoNix
         public static string NO_CODES_PRESENT_VAL = "";
         public static string SCHEME_INFO_LBL = "SCHEME_INFO";
         public static string SCHEME_INFO_VAL = "";
-        public static string SUBMIT_FEDBACK_LBL = "SUBMIT_FEDBACK";
-        public static string SUBMIT_FEDBACK_VAL = "";
+        public static string SUBMIT_FEEDBACK_LBL = "SUBMIT_FEDBACK";
+        public static string SUBMIT_FEEDBACK_VAL = "";
         public static string HOW_TO_VERIFY_LBL = "HOW_TO_VERIFY";
         public static string HOW_TO_VERIFY_VAL = "";
         public static string TERMS_AND_CONDITIONS_LBL = "TERMS_AND_CONDITIONS";
@@ -160,20 +160,20 @@ namespace AlvoNix
                 URLConstants.SCHEME_INFO_VAL = data[URLConstants.SCHEME_INFO_LBL];
             }
 
-            if (!string.IsNullOrEmpty(data[URLConstants.SUBMIT_FEDBACK_LBL]))
+            if (!string.IsNullOrEmpty(data[URLConstants.SUBMIT_FEEDBACK_LBL]))
             {
-                if (data[URLConstants.SUBMIT_FEDBACK_LBL].Contains("http://") || data[URLConstants.SUBMIT_FEDBACK_LBL].Contains("https://"))
+                if (data[URLConstants.SUBMIT_FEEDBACK_LBL].Contains("http://") || data[URLConstants.SUBMIT_FEEDBACK_LBL].Contains("https://"))
                 {
-                    URLConstants.SUBMIT_FEDBACK_VAL = data[URLConstants.SUBMIT_FEDBACK_LBL];
+                    URLConstants.SUBMIT_FEEDBACK_VAL = data[URLConstants.SUBMIT_FEEDBACK_LBL];
                 }
                 else
                 {
-                    URLConstants.SUBMIT_FEDBACK_VAL = "https://" + data[URLConstants.SUBMIT_FEDBACK_LBL];
+                    URLConstants.SUBMIT_FEEDBACK_VAL = "https://" + data[URLConstants.SUBMIT_FEEDBACK_LBL];
                 }
             }
             else
             {
-                URLConstants.SUBMIT_FEDBACK_VAL = data[URLConstants.SUBMIT_FEDBACK_LBL];
+                URLConstants.SUBMIT_FEEDBACK_VAL = data[URLConstants.SUBMIT_FEEDBACK_LBL];
             }
 
             if (!string.IsNullOrEmpty(data[URLConstants.HOW_TO_VERIFY_LBL]))

@@ -71,7 +71,7 @@ namespace AlvoNix
         /// <summary>
         /// Loads the texts of the language into LanguageConstants and its links into URLConstants.
         /// </summary>
-        public static void LoadLangaugeContent(AppLanguage language)
+        public static void LoadLanguageContent(AppLanguage language)
         {
             var labels = language.LanguageLabels;
             LanguageConstants.LoadLanguage(new Dictionary<string, string>
@@ -84,7 +84,7 @@ namespace AlvoNix
                     { LanguageConstants.ABOUT_LBL, labels.ABOUT },
                     { LanguageConstants.LANGUAGE_LBL, labels.Language },
                     { LanguageConstants.JalneNor_LBL, labels.JalneNorPlc },
-                    { LanguageConstants.TERMS_AND_CONSITIONS_LBL, labels.TermsAndConditions },
+                    { LanguageConstants.TERMS_AND_CONDITIONS_LBL, labels.TermsAndConditions },
                     { LanguageConstants.ENTER_CODE_MANUAL_LBL, labels.ENTERCODEMANUAL },
                     { LanguageConstants.ENTER_CODE_HERE_LBL, labels.ENTERCODEMHERE },
                     { LanguageConstants.NETWORK_ALERT_LBL, labels.NetworkAlert },
@@ -92,8 +92,8 @@ namespace AlvoNix
                     { LanguageConstants.ENTER_CODE_LBL, labels.EnterCode },
                     { LanguageConstants.ALERT_OK_LBL, labels.OK },
                     { LanguageConstants.PRODUCT_LBL, labels.Product },
-                    { LanguageConstants.SCAN_CDOE_LBL, labels.Code },
-                    { LanguageConstants.SCAN_BRNAD_LBL, labels.Brand },
+                    { LanguageConstants.SCAN_CODE_LBL, labels.Code },
+                    { LanguageConstants.SCAN_BRAND_LBL, labels.Brand },
                     { LanguageConstants.SCAN_TYPE_LBL, labels.Type },
                     { LanguageConstants.GO_TO_FEEDBACK_LBL, labels.GoToFeedback },
                     { LanguageConstants.ACCOUNT_LBL, labels.Account },
@@ -108,7 +108,7 @@ namespace AlvoNix
                     { LanguageConstants.COPIED_LBL, labels.DeviceIDCopied },
                     { LanguageConstants.PRODUCT_DESCRIPTION_LBL, labels.ProductDescription },
                     { LanguageConstants.PACKING_DATE_LBL, labels.PackingDate },
-                    { LanguageConstants.CUSTOMES_AUTHORITY_LBL, labels.CustomsAuthority },
+                    { LanguageConstants.CUSTOMS_AUTHORITY_LBL, labels.CustomsAuthority },
                     { LanguageConstants.CLEARANCE_DATE_LBL, labels.CustomsClearanceDate },
                     { LanguageConstants.CONTACT_ADMIN_LBL, labels.PleaseContactAdministrator },
                     { LanguageConstants.UNABLE_TO_VERIFY_LBL, labels.UnableToVerifyCodeAtThisTime },
@@ -130,7 +130,7 @@ namespace AlvoNix
                 {
                     { URLConstants.NO_CODES_PRESENT_LBL, urls.NoCodesPresent },
                     { URLConstants.SCHEME_INFO_LBL, urls.SchemeInfo },
-                    { URLConstants.SUBMIT_FEDBACK_LBL, urls.Feedback },
+                    { URLConstants.SUBMIT_FEEDBACK_LBL, urls.Feedback },
                     { URLConstants.HOW_TO_VERIFY_LBL, urls.HowToVerify },
                     { URLConstants.TERMS_AND_CONDITIONS_LBL, urls.TermsAndConditions }
                 });

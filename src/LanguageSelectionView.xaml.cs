@@ -95,7 +95,7 @@ namespace AlvoNix
         {
             if (SelectedLanguageId != -1)
             {
-                LoadLangaugeContent(SelectedLanguageId);
+                LoadLanguageContent(SelectedLanguageId);
                 if (IsFromMenuRef)
                 {
                     await Navigation.PopAsync();
@@ -120,8 +120,8 @@ namespace AlvoNix
                     {
                         // The stack is copied first because RemovePage changes NavigationStack
                         // while it is being walked.
-                        var lastIem = Navigation.NavigationStack.ToList();
-                        foreach (var page in lastIem)
+                        var pages = Navigation.NavigationStack.ToList();
+                        foreach (var page in pages)
                         {
                             if (page is LanguageSelectionView)
                             {
@@ -143,7 +143,7 @@ namespace AlvoNix
             // FlowingDirection true marks a right-to-left language, so IsLTR holds its opposite;
             // it is set before the content loads and before it is saved.
             Configuration.IsLTR = !selectedLanguage.FlowingDirection;
-            Configuration.LoadLangaugeContent(selectedLanguage);
+            Configuration.LoadLanguageContent(selectedLanguage);
             DependencyService.Get<ISettingService>().AddOrUpdateValue("SelectedLanguageId", selectedLanguage.LanguageId.ToString() ?? "");
             DependencyService.Get<ISettingService>().AddOrUpdateValue("SelectedLanguageName", selectedLanguage.LanguageName);
             DependencyService.Get<ISettingService>().AddOrUpdateValue("IsLTR", Configuration.IsLTR.ToString() ?? "");
@@ -151,10 +151,10 @@ namespace AlvoNix
         }
 
 
-        private void LoadLangaugeContent(int langaugeId)
+        private void LoadLanguageContent(int languageId)
         {
             // An id not found in the current list changes nothing, so no setting is written.
-            var selectedLanguagelist = Configuration.listOfLanguages.Where(obj => obj.LanguageId.Equals(langaugeId)).ToList();
+            var selectedLanguagelist = Configuration.listOfLanguages.Where(obj => obj.LanguageId.Equals(languageId)).ToList();
             if (selectedLanguagelist != null && selectedLanguagelist.Count > 0)
             {
                 LoadLanguageBasedContent(selectedLanguagelist[0]);

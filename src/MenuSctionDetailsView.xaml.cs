@@ -59,7 +59,7 @@ namespace AlvoNix
             {
                 InfoWebView.HeightRequest = Configuration.ScreenHeight;
                 InfoWebView.WidthRequest = Configuration.ScreenWidth;
-                InfoWebView.Source = URLConstants.SUBMIT_FEDBACK_VAL;
+                InfoWebView.Source = URLConstants.SUBMIT_FEEDBACK_VAL;
                 InfoWebView.Reload();
                 // These handlers are removed before they are added on every OnAppearing in
                 // feedback mode, so a page that appears twice still runs each handler once.

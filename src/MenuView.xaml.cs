@@ -135,7 +135,7 @@ namespace AlvoNix
                 this.helpLbl.Text = LanguageConstants.HELP_VAL;
                 this.schemeInfoLbl.Text = LanguageConstants.SCHEME_VAL;
                 this.howToLbl.Text = LanguageConstants.VERIFY_VAL;
-                this.termsAndConditionsLbl.Text = LanguageConstants.TERMS_AND_CONSITIONS_VAL;
+                this.termsAndConditionsLbl.Text = LanguageConstants.TERMS_AND_CONDITIONS_VAL;
                 this.aboutLbl.Text = LanguageConstants.ABOUT_VAL;
                 this.accountLbl.Text = LanguageConstants.ACCOUNT_VAL;
                 // This resets the login row to the generic login text. OnAppearing therefore calls

@@ -70,7 +70,7 @@ namespace AlvoNix
         private void LoadLanguageSpecificContent()
         {
             headerLabel.Text = LanguageConstants.PRODUCT_VAL;
-            codeLbl.Text = LanguageConstants.SCAN_CDOE_VAL;
+            codeLbl.Text = LanguageConstants.SCAN_CODE_VAL;
             // A check error shows the unable-to-verify text in place of the feedback prompt.
             if (Configuration.IsErrorResponse == true)
             {
@@ -119,7 +119,7 @@ namespace AlvoNix
             // page.
             if (Device.RuntimePlatform == "Android")
             {
-                Device.OpenUri(new Uri(URLConstants.SUBMIT_FEDBACK_VAL));
+                Device.OpenUri(new Uri(URLConstants.SUBMIT_FEEDBACK_VAL));
             }
             else
             {

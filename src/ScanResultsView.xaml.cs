@@ -182,26 +182,26 @@ namespace AlvoNix
             headerLabel.Text = LanguageConstants.PRODUCT_VAL;
             // A null or empty language constant becomes "". The row keeps its place in the grid
             // with a blank caption.
-            codeLbl.Text = string.IsNullOrEmpty(LanguageConstants.SCAN_CDOE_VAL) ? "" : LanguageConstants.SCAN_CDOE_VAL;
+            codeLbl.Text = string.IsNullOrEmpty(LanguageConstants.SCAN_CODE_VAL) ? "" : LanguageConstants.SCAN_CODE_VAL;
             manufacturerLbl.Text = string.IsNullOrEmpty(LanguageConstants.MANUFACTURER_VAL) ? "" : LanguageConstants.MANUFACTURER_VAL;
             originLbl.Text = string.IsNullOrEmpty(LanguageConstants.PACKING_LOCATION_VAL) ? "" : LanguageConstants.PACKING_LOCATION_VAL;
             prodDateLbl.Text = string.IsNullOrEmpty(LanguageConstants.PACKING_DATE_VAL) ? "" : LanguageConstants.PACKING_DATE_VAL;
-            customsLbl.Text = string.IsNullOrEmpty(LanguageConstants.CUSTOMES_AUTHORITY_VAL) ? "" : LanguageConstants.CUSTOMES_AUTHORITY_VAL;
+            customsLbl.Text = string.IsNullOrEmpty(LanguageConstants.CUSTOMS_AUTHORITY_VAL) ? "" : LanguageConstants.CUSTOMS_AUTHORITY_VAL;
             dateLbl.Text = string.IsNullOrEmpty(LanguageConstants.CLEARANCE_DATE_VAL) ? "" : LanguageConstants.CLEARANCE_DATE_VAL;
 
-            // The digital and physical pack cards share SCAN_CDOE_VAL and MANUFACTURER_VAL with
+            // The digital and physical pack cards share SCAN_CODE_VAL and MANUFACTURER_VAL with
             // the aggregation card, so changing one constant renames the caption on all three.
-            codeDigitalLbl.Text = string.IsNullOrEmpty(LanguageConstants.SCAN_CDOE_VAL) ? "" : LanguageConstants.SCAN_CDOE_VAL;
+            codeDigitalLbl.Text = string.IsNullOrEmpty(LanguageConstants.SCAN_CODE_VAL) ? "" : LanguageConstants.SCAN_CODE_VAL;
             descDigitalLbl.Text = string.IsNullOrEmpty(LanguageConstants.PRODUCT_DESCRIPTION_VAL) ? "" : LanguageConstants.PRODUCT_DESCRIPTION_VAL;
             manufaturerDigitalLbl.Text = string.IsNullOrEmpty(LanguageConstants.MANUFACTURER_VAL) ? "" : LanguageConstants.MANUFACTURER_VAL;
             // Pack cards label the country as origin. The aggregation card labels it as the
             // packing location.
             originDigitalLbl.Text = string.IsNullOrEmpty(LanguageConstants.COUNTRY_OF_ORIGIN_VAL) ? "" : LanguageConstants.COUNTRY_OF_ORIGIN_VAL;
             dateDigitalLbl.Text = string.IsNullOrEmpty(LanguageConstants.PRODUCTION_DATE_VAL) ? "" : LanguageConstants.PRODUCTION_DATE_VAL;
-            customsDigitalLbl.Text = string.IsNullOrEmpty(LanguageConstants.CUSTOMES_AUTHORITY_VAL) ? "" : LanguageConstants.CUSTOMES_AUTHORITY_VAL;
+            customsDigitalLbl.Text = string.IsNullOrEmpty(LanguageConstants.CUSTOMS_AUTHORITY_VAL) ? "" : LanguageConstants.CUSTOMS_AUTHORITY_VAL;
             cleranceDigitalLbl.Text = string.IsNullOrEmpty(LanguageConstants.CLEARANCE_DATE_VAL) ? "" : LanguageConstants.CLEARANCE_DATE_VAL;
 
-            codePackLbl.Text = string.IsNullOrEmpty(LanguageConstants.SCAN_CDOE_VAL) ? "" : LanguageConstants.SCAN_CDOE_VAL;
+            codePackLbl.Text = string.IsNullOrEmpty(LanguageConstants.SCAN_CODE_VAL) ? "" : LanguageConstants.SCAN_CODE_VAL;
             descPackLbl.Text = string.IsNullOrEmpty(LanguageConstants.PRODUCT_DESCRIPTION_VAL) ? "" : LanguageConstants.PRODUCT_DESCRIPTION_VAL;
             manufacturerPackLbl.Text = string.IsNullOrEmpty(LanguageConstants.MANUFACTURER_VAL) ? "" : LanguageConstants.MANUFACTURER_VAL;
             originPackLbl.Text = string.IsNullOrEmpty(LanguageConstants.COUNTRY_OF_ORIGIN_VAL) ? "" : LanguageConstants.COUNTRY_OF_ORIGIN_VAL;

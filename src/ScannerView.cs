@@ -93,7 +93,7 @@ namespace AlvoNix
             IsBusy = false;
             // FlowingDirection true means right-to-left, so IsLTR is stored as its inverse.
             Configuration.IsLTR = !selectedLanguage.FlowingDirection;
-            Configuration.LoadLangaugeContent(selectedLanguage);
+            Configuration.LoadLanguageContent(selectedLanguage);
             LoadLanguageSpecificContent();
             // Name, id and direction are saved together so that the next launch can find the
             // language again by name in GetAppConfigurations.

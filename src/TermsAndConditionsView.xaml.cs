@@ -83,7 +83,7 @@ namespace AlvoNix
             // This runs on every appearance, so a language or direction change made elsewhere
             // shows up on return.
             FlowDirection = Configuration.IsLTR ? FlowDirection.LeftToRight : FlowDirection.RightToLeft;
-            headerLabel.Text = LanguageConstants.TERMS_AND_CONSITIONS_VAL;
+            headerLabel.Text = LanguageConstants.TERMS_AND_CONDITIONS_VAL;
             termsWebView.Source = URLConstants.TERMS_AND_CONDITIONS_VAL;
             AcceptBtnLayout.IsVisible = IsFromMenuSection;
         }

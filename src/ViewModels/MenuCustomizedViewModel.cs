@@ -23,13 +23,13 @@ namespace AlvoNix.ViewModels
         UserService service;
 
         /// <summary>
-        /// Together with _tapCount this detects rapid taps: TAP_COUNT_TRESHOLD taps, each coming
-        /// within TIME_TRESHOLD ms of the first, show the device id.
+        /// Together with _tapCount this detects rapid taps: TAP_COUNT_THRESHOLD taps, each coming
+        /// within TIME_THRESHOLD ms of the first, show the device id.
         /// </summary>
         DateTime _firstTap;
         int _tapCount;
-        const int TAP_COUNT_TRESHOLD = 6;
-        const int TIME_TRESHOLD = 2000; // in milliseconds
+        const int TAP_COUNT_THRESHOLD = 6;
+        const int TIME_THRESHOLD = 2000; // in milliseconds
 
         public const string LanguagesListPropertyName = "LanguagesList";
 
@@ -94,7 +94,7 @@ namespace AlvoNix.ViewModels
                 Configuration.IsLTR = false;
             else
                 Configuration.IsLTR = true;
-            Configuration.LoadLangaugeContent(selectedLanguage);
+            Configuration.LoadLanguageContent(selectedLanguage);
             menuCustomizedView.LoadLanguageSpecificContent();
             DependencyService.Get<ISettingService>().AddOrUpdateValue("SelectedLanguageId", "" + selectedLanguage.LanguageId);
             DependencyService.Get<ISettingService>().AddOrUpdateValue("SelectedLanguageName",
@@ -217,10 +217,10 @@ namespace AlvoNix.ViewModels
         /// Rebuilds the list and names, then selects the item at position. All three ids build the
         /// same list, and any other id leaves the list empty before the selection is set.
         /// </summary>
-        void LoadLanguageNames(int LangugageId, int position)
+        void LoadLanguageNames(int LanguageId, int position)
         {
             LanguagesList = new List<LanguageDTO>();
-            if (LangugageId == 1)
+            if (LanguageId == 1)
             {
                 LanguageDTO language_english = new LanguageDTO();
                 language_english.LanguageId = 1;
@@ -235,7 +235,7 @@ namespace AlvoNix.ViewModels
                 LanguagesList.Add(language_arabic);
                 LanguagesList.Add(language_french);
             }
-            else if (LangugageId == 2)
+            else if (LanguageId == 2)
             {
                 LanguageDTO language_english = new LanguageDTO();
                 language_english.LanguageId = 1;
@@ -250,7 +250,7 @@ namespace AlvoNix.ViewModels
                 LanguagesList.Add(language_arabic);
                 LanguagesList.Add(language_french);
             }
-            else if (LangugageId == 3)
+            else if (LanguageId == 3)
             {
                 LanguageDTO language_english = new LanguageDTO();
                 language_english.LanguageId = 1;
@@ -342,7 +342,7 @@ namespace AlvoNix.ViewModels
         /// </summary>
         public void ExecuteOpenShowDeviceIDClicked()
         {
-            if (Math.Round((DateTime.Now - _firstTap).TotalMilliseconds, MidpointRounding.AwayFromZero) > TIME_TRESHOLD)
+            if (Math.Round((DateTime.Now - _firstTap).TotalMilliseconds, MidpointRounding.AwayFromZero) > TIME_THRESHOLD)
             {
                 _tapCount = 1;
                 _firstTap = DateTime.Now;
@@ -353,7 +353,7 @@ namespace AlvoNix.ViewModels
             }
             Console.WriteLine("_tapCount = " + _tapCount);
             // An exact match means a seventh quick tap does not show the id again.
-            if (_tapCount == TAP_COUNT_TRESHOLD && string.IsNullOrEmpty
+            if (_tapCount == TAP_COUNT_THRESHOLD && string.IsNullOrEmpty
                 (DependencyService.Get<ISettingService>().GetValueOrDefault("IsShowDeviceId", string.Empty)))
             {
                 Analytics.TrackEvent("ShowDeviceID Tapped");

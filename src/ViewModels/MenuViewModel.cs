@@ -30,8 +30,8 @@ namespace AlvoNix.ViewModels
         /// <summary>
         /// The device ID appears on the sixth tap made within 2000 ms of the first tap of a run.
         /// </summary>
-        private const int TAP_COUNT_TRESHOLD = 6;
-        private const int TIME_TRESHOLD = 2000;
+        private const int TAP_COUNT_THRESHOLD = 6;
+        private const int TIME_THRESHOLD = 2000;
         #endregion
 
         #region constructor
@@ -83,7 +83,7 @@ namespace AlvoNix.ViewModels
             IsBusy = false;
            
             Configuration.IsLTR = (selectedLanguage.FlowingDirection != true);
-            Configuration.LoadLangaugeContent(selectedLanguage);
+            Configuration.LoadLanguageContent(selectedLanguage);
 
             menuView.LoadLanguageSpecificContent();
             DependencyService.Get<ISettingService>().AddOrUpdateValue("SelectedLanguageId", selectedLanguage.LanguageId.ToString() ?? "");
@@ -237,11 +237,11 @@ namespace AlvoNix.ViewModels
         /// All three known ids build the same three-item list. Any other id leaves LanguagesList
         /// empty, but StatesNameList is still rebuilt and the picker is still set to position.
         /// </summary>
-        void LoadLanguageNames(int LangugageId, int position)
+        void LoadLanguageNames(int LanguageId, int position)
         {
 
             LanguagesList = new List<LanguageDTO>();
-            if (LangugageId == 1)
+            if (LanguageId == 1)
             {
                 var item1 = new LanguageDTO();
                 item1.LanguageId = 1;
@@ -262,7 +262,7 @@ namespace AlvoNix.ViewModels
                 LanguagesList.Add(item2);
                 LanguagesList.Add(item3);
             }
-            else if (LangugageId == 2)
+            else if (LanguageId == 2)
             {
                 var item1 = new LanguageDTO();
                 item1.LanguageId = 1;
@@ -283,7 +283,7 @@ namespace AlvoNix.ViewModels
                 LanguagesList.Add(item2);
                 LanguagesList.Add(item3);
             }
-            else if (LangugageId == 3)
+            else if (LanguageId == 3)
             {
                 var item1 = new LanguageDTO();
                 item1.LanguageId = 1;
@@ -397,7 +397,7 @@ namespace AlvoNix.ViewModels
         /// </summary>
         public void ExecuteOpenShowDeviceIDClicked()
         {
-            if (Math.Round((DateTime.Now - _firstTap).TotalMilliseconds, MidpointRounding.AwayFromZero) > TIME_TRESHOLD)
+            if (Math.Round((DateTime.Now - _firstTap).TotalMilliseconds, MidpointRounding.AwayFromZero) > TIME_THRESHOLD)
             {
                 _tapCount = 1;
                 _firstTap = DateTime.Now;
@@ -410,7 +410,7 @@ namespace AlvoNix.ViewModels
             Console.WriteLine("_tapCount = " + _tapCount.ToString());
             // Equality, not at-least, so a seventh or later tap in the same run does nothing. The
             // ID is shown only while the IsShowDeviceId setting is empty.
-            if (_tapCount == TAP_COUNT_TRESHOLD&&String.IsNullOrEmpty(DependencyService.Get<ISettingService>().GetValueOrDefault("IsShowDeviceId", string.Empty)))
+            if (_tapCount == TAP_COUNT_THRESHOLD&&String.IsNullOrEmpty(DependencyService.Get<ISettingService>().GetValueOrDefault("IsShowDeviceId", string.Empty)))
             {
                 Analytics.TrackEvent("ShowDeviceID Tapped");
                 menuView.ShowDeviceID();

@@ -49,7 +49,7 @@ namespace AlvoNix.ViewModels
             
             Configuration.IsLTR = (selectedLanguage.FlowingDirection != true);
 
-            Configuration.LoadLangaugeContent(selectedLanguage);
+            Configuration.LoadLanguageContent(selectedLanguage);
 
             termsAndConditionsView.LoadLanguageSpecificContent();
             DependencyService.Get<ISettingService>().AddOrUpdateValue("SelectedLanguageId", selectedLanguage.LanguageId.ToString() ?? "");
@@ -64,23 +64,23 @@ namespace AlvoNix.ViewModels
         /// be chosen. Matching here is on LanguageLabel, while saved choices are matched on
         /// LanguageName.
         /// </summary>
-        async Task ShowActionSheet(List<AppLanguage> lanaguagesList)
+        async Task ShowActionSheet(List<AppLanguage> languagesList)
         {
-            var systemLanguagesList = lanaguagesList.Select(l => l.LanguageLabel).ToList();
+            var systemLanguagesList = languagesList.Select(l => l.LanguageLabel).ToList();
             var action = await termsAndConditionsView.DisplayActionSheet("", "Continue", null, systemLanguagesList.ToArray());
             if (String.IsNullOrEmpty(action) || action.Equals("Continue"))
             {
-                await ShowActionSheet(lanaguagesList);
+                await ShowActionSheet(languagesList);
             }
             else
             {
-                var selectedList = lanaguagesList.Where(obj => obj.LanguageLabel.Equals(action)).ToList();
+                var selectedList = languagesList.Where(obj => obj.LanguageLabel.Equals(action)).ToList();
                 if (selectedList != null && selectedList.Count > 0)
                 {
                     LoadLanguageBasedContent(selectedList[0]);
                     // The list is stored only once a choice is applied. A label with no match
                     // leaves both the language and the list unchanged.
-                    Configuration.listOfLanguages = lanaguagesList;
+                    Configuration.listOfLanguages = languagesList;
                 }
             }
         }

@@ -147,7 +147,7 @@ namespace AlvoNix.Views
                 schemeInfoLbl.Text = LanguageConstants.SCHEME_VAL;
                 howToLbl.Text = LanguageConstants.VERIFY_VAL;
                 policyLbl.Text = LanguageConstants.ABOUT_VAL;
-                termsAndConditionsLbl.Text = LanguageConstants.TERMS_AND_CONSITIONS_VAL;
+                termsAndConditionsLbl.Text = LanguageConstants.TERMS_AND_CONDITIONS_VAL;
                 helpLbl.Text = LanguageConstants.HELP_VAL;
 
                 string isContactDetailsAvailable = DependencyService.Get<ISettingService>().GetValueOrDefault("IsContactInfoAvailable", string.Empty);

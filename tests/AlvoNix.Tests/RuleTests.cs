@@ -23,7 +23,7 @@ namespace AlvoNix.Tests
             {
                 property.SetValue(labels, "text of " + property.Name);
             }
-            Configuration.LoadLangaugeContent(new AppLanguage
+            Configuration.LoadLanguageContent(new AppLanguage
             {
                 LanguageLabels = labels,
                 LanguageSpecificRedirectionURLs = new LanguageSpecificRedirectionURLs
@@ -47,7 +47,7 @@ namespace AlvoNix.Tests
             Assert.Equal(47, values.Distinct().Count(v => v.StartsWith("text of ")));
             Assert.Equal("http://codes.example/none", URLConstants.NO_CODES_PRESENT_VAL);
             Assert.Equal("https://scheme.example/info", URLConstants.SCHEME_INFO_VAL);
-            Assert.Equal("", URLConstants.SUBMIT_FEDBACK_VAL);
+            Assert.Equal("", URLConstants.SUBMIT_FEEDBACK_VAL);
             Assert.Null(URLConstants.TERMS_AND_CONDITIONS_VAL);
             LanguageConstants.LoadLanguageContent(1);
             Assert.Equal("Contact Number", LanguageConstants.CONTACT_NUMBER_VAL);
