@@ -138,7 +138,7 @@ namespace AlvoNix
                 else
                 {
                     Configuration.IsFromNoCodes = true;
-                    Navigation.PushAsync(new MenuSctionDetailsView(true));
+                    Navigation.PushAsync(new MenuSectionDetailsView(true));
                 }
             }
             else

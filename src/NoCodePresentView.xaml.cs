@@ -119,14 +119,14 @@ namespace AlvoNix
                 if(Configuration.isrefreshed)
                 {
                     e.Cancel = true;
-                    Device.StartTimer(TimeSpan.FromMilliseconds(200), doResumeScanner);
+                    Device.StartTimer(TimeSpan.FromMilliseconds(200), ClearRefreshFlag);
                 }
                 
             }
 
         }
 
-        private Boolean doResumeScanner()
+        private Boolean ClearRefreshFlag()
         {
             Configuration.isrefreshed = false;
             // Returning false stops the timer, so this callback runs only once.

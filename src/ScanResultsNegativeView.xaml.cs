@@ -123,7 +123,7 @@ namespace AlvoNix
             }
             else
             {
-                Navigation.PushAsync(new MenuSctionDetailsView(true));
+                Navigation.PushAsync(new MenuSectionDetailsView(true));
             }
             // After the feedback page is opened, every instance of this page is removed from the
             // stack, so going back from feedback skips the failed result. ToList copies the stack

@@ -288,7 +288,7 @@ namespace AlvoNix.ViewModels
             if (Device.RuntimePlatform == Device.Android)
                 Device.OpenUri(new System.Uri(URLConstants.SCHEME_INFO_VAL));
             else
-                await navigationRef.PushAsync(new MenuSctionDetailsView(false));
+                await navigationRef.PushAsync(new MenuSectionDetailsView(false));
             IsBusy = false;
         }
 

@@ -335,7 +335,7 @@ namespace AlvoNix.ViewModels
             else
             {
                
-                await navigationRef.PushAsync(new MenuSctionDetailsView(false));
+                await navigationRef.PushAsync(new MenuSectionDetailsView(false));
             }
             IsBusy = false;
         }

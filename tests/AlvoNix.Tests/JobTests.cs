@@ -139,7 +139,7 @@ namespace AlvoNix.Tests
             }
             else
             {
-                Assert.IsType<MenuSctionDetailsView>(phone.TopPage);
+                Assert.IsType<MenuSectionDetailsView>(phone.TopPage);
                 Assert.Contains("web: https://verify.alvonix.example/en/feedback", screen);
             }
         }
@@ -159,7 +159,7 @@ namespace AlvoNix.Tests
             }
             else
             {
-                Assert.IsType<MenuSctionDetailsView>(phone.TopPage);
+                Assert.IsType<MenuSectionDetailsView>(phone.TopPage);
                 phone.Run("back");
             }
             Assert.IsType<ScannerView>(phone.TopPage);

@@ -6,7 +6,7 @@ using Xamarin.Forms.Xaml;
 namespace AlvoNix
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class MenuSctionDetailsView : ContentPage
+    public partial class MenuSectionDetailsView : ContentPage
     {
         /// <summary>
         /// IsRefreshStopped is set when a reload navigation is cancelled.
@@ -17,7 +17,7 @@ namespace AlvoNix
         /// IsSubmitFeedback selects the mode: true shows the feedback form with an empty header,
         /// false shows scheme information.
         /// </summary>
-        public MenuSctionDetailsView(bool IsSubmitFeedback)
+        public MenuSectionDetailsView(bool IsSubmitFeedback)
         {
             NavigationPage.SetHasNavigationBar(this, false);
             IsSubmitFeedbackRef = IsSubmitFeedback;
@@ -63,16 +63,16 @@ namespace AlvoNix
                 InfoWebView.Reload();
                 // These handlers are removed before they are added on every OnAppearing in
                 // feedback mode, so a page that appears twice still runs each handler once.
-                InfoWebView.Navigating -= NoCodesWebView_Navigating;
-                InfoWebView.Navigated -= NoCodesWebView_Navigated;
-                InfoWebView.ReloadRequested -= NoCodesWebView_ReloadRequested;
-                InfoWebView.Navigating += NoCodesWebView_Navigating;
-                InfoWebView.Navigated += NoCodesWebView_Navigated;
-                InfoWebView.ReloadRequested += NoCodesWebView_ReloadRequested;
+                InfoWebView.Navigating -= InfoWebView_Navigating;
+                InfoWebView.Navigated -= InfoWebView_Navigated;
+                InfoWebView.ReloadRequested -= InfoWebView_ReloadRequested;
+                InfoWebView.Navigating += InfoWebView_Navigating;
+                InfoWebView.Navigated += InfoWebView_Navigated;
+                InfoWebView.ReloadRequested += InfoWebView_ReloadRequested;
             }
         }
 
-        private void NoCodesWebView_ReloadRequested(object sender, EventArgs e)
+        private void InfoWebView_ReloadRequested(object sender, EventArgs e)
         {
             // stop reload from here
             Configuration.isrefreshed = true;
@@ -82,20 +82,20 @@ namespace AlvoNix
         /// Timer callback that clears the refresh flag 200 ms after a cancelled reload. Returning
         /// false stops the timer after one run.
         /// </summary>
-        private bool doResumeScanner()
+        private bool ClearRefreshFlag()
         {
             Configuration.isrefreshed = false;
             return false;
         }
 
-        private void NoCodesWebView_Navigated(object sender, WebNavigatedEventArgs e)
+        private void InfoWebView_Navigated(object sender, WebNavigatedEventArgs e)
         {
             Console.WriteLine("NoCodesWebView_Navigated = " + e.Url);
             Configuration.isrefreshed = false;
             Console.WriteLine("NoCodesWebView_Navigated isrefreshed = " + Configuration.isrefreshed.ToString());
         }
 
-        private void NoCodesWebView_Navigating(object sender, WebNavigatingEventArgs e)
+        private void InfoWebView_Navigating(object sender, WebNavigatingEventArgs e)
         {
             Console.WriteLine("NoCodesWebView_Navigating = " + e.Url);
             Console.WriteLine("NoCodesWebView_Navigating isrefreshed = " + Configuration.isrefreshed.ToString());
@@ -105,7 +105,7 @@ namespace AlvoNix
             {
                 e.Cancel = true;
                 IsRefreshStopped = true;
-                Device.StartTimer(TimeSpan.FromMilliseconds(200), doResumeScanner);
+                Device.StartTimer(TimeSpan.FromMilliseconds(200), ClearRefreshFlag);
 
             }
         }
