@@ -163,7 +163,7 @@ namespace AlvoNix
 
         public void LoadLanguages()
         {
-            var radioOptions2 = new List<RadioOption>();
+            var radioOptions = new List<RadioOption>();
             // The saved id is a string, so it is matched against each LanguageId's text form; an
             // empty value leaves no language preselected.
             var LanguageId = Xamarin.Forms.DependencyService.Get<ISettingService>().GetValueOrDefault<string>("SelectedLanguageId", string.Empty);
@@ -174,10 +174,10 @@ namespace AlvoNix
                 {
                     // If the saved id no longer appears in the list, SelectedLanguageId stays -1
                     // and the user must pick again.
-                    var data_ = Configuration.listOfLanguages.Where(obj => obj.LanguageId.ToString().Equals(LanguageId)).FirstOrDefault();
-                    if (data_ != null)
+                    var savedLanguage = Configuration.listOfLanguages.Where(obj => obj.LanguageId.ToString().Equals(LanguageId)).FirstOrDefault();
+                    if (savedLanguage != null)
                     {
-                        SelectedLanguageId = data_.LanguageId;
+                        SelectedLanguageId = savedLanguage.LanguageId;
                     }
                 }
                 catch (Exception ex)
@@ -195,18 +195,18 @@ namespace AlvoNix
             }
             foreach (var _value in Configuration.listOfLanguages)
             {
-                radioOptions2.Add(new RadioOption(_value.LanguageNameFormatted, _value.LanguageId, _value.LanguageId.ToString().Equals(LanguageId)));
+                radioOptions.Add(new RadioOption(_value.LanguageNameFormatted, _value.LanguageId, _value.LanguageId.ToString().Equals(LanguageId)));
             }
             // Options are grouped by Category so the grouped ListView gets one Grouping per
             // category, with its key as the header.
-            var sortedRadioOptions2 =
+            var sortedRadioOptions =
                         from radioGroups in
                             (
-                                from radioOption in radioOptions2
+                                from radioOption in radioOptions
                                 group radioOption by radioOption.Category
                             )
                         select new Grouping<string, RadioOption>(radioGroups.Key.ToString(), radioGroups);
-            RadioOptionsList = new ObservableCollection<Grouping<string, RadioOption>>(sortedRadioOptions2);
+            RadioOptionsList = new ObservableCollection<Grouping<string, RadioOption>>(sortedRadioOptions);
             ListView_Radio.ItemsSource = RadioOptionsList;
         }
 

@@ -15,7 +15,7 @@ namespace AlvoNix
         /// Configuration.IsErrorResponse must be set before construction: the icon and the
         /// visibility of the feedback button are chosen here from it and are not updated later.
         /// </summary>
-        public ScanResultsNegativeView (string code, bool isAggCode)
+        public ScanResultsNegativeView (string code, bool isPackCode)
 		{
 			InitializeComponent ();
 			Configuration.IsClosingScanner = false;

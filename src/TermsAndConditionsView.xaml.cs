@@ -11,15 +11,15 @@ namespace AlvoNix
     public partial class TermsAndConditionsView : ContentPage
     {
         TermsAndConditionsViewModel viewModel;
-        bool IsFromMenuSection;
-        public TermsAndConditionsView(bool IsFirstLaunch)
+        bool IsFirstLaunch;
+        public TermsAndConditionsView(bool IsFromMenu)
         {
             NavigationPage.SetHasNavigationBar(this, false);
             InitializeComponent();
             viewModel = new TermsAndConditionsViewModel(Navigation, this);
             BindingContext = viewModel;
             Configuration.IsClosingScanner = false;
-            IsFromMenuSection = !IsFirstLaunch;
+            IsFirstLaunch = !IsFromMenu;
             if (Device.Idiom == TargetIdiom.Phone)
             {
                 if (Device.RuntimePlatform == "iOS")
@@ -35,8 +35,8 @@ namespace AlvoNix
             {
                 headerLayout.Padding = new Thickness(20, 40, 20, 15);
             }
-            backImg.IsVisible = !IsFromMenuSection;
-            boxView.IsVisible = IsFromMenuSection;
+            backImg.IsVisible = !IsFirstLaunch;
+            boxView.IsVisible = IsFirstLaunch;
             AcceptBtnLayout.IsVisible = false;
             // The web view is sized to the whole screen instead of the space left under the
             // header.
@@ -85,7 +85,7 @@ namespace AlvoNix
             FlowDirection = Configuration.IsLTR ? FlowDirection.LeftToRight : FlowDirection.RightToLeft;
             headerLabel.Text = LanguageConstants.TERMS_AND_CONDITIONS_VAL;
             termsWebView.Source = URLConstants.TERMS_AND_CONDITIONS_VAL;
-            AcceptBtnLayout.IsVisible = IsFromMenuSection;
+            AcceptBtnLayout.IsVisible = IsFirstLaunch;
         }
         async void Accept_Clicked(object sender, System.EventArgs e)
         {

@@ -33,7 +33,7 @@ namespace AlvoNix.ViewModels
 
         public const string LanguagesListPropertyName = "LanguagesList";
 
-        public const string StatesNameListPropertyName = "StatesNameList";
+        public const string LanguageNamesListPropertyName = "LanguageNamesList";
         Command schemeClicked;
         public const string SchemeClickedPropertyName = "SchemeClicked";
         Command howToVerifyClicked;
@@ -55,7 +55,7 @@ namespace AlvoNix.ViewModels
         Command contactNumberClicked;
         public const string ContactNumberClickedPropertyName = "ContactNumberClicked";
         private List<LanguageDTO> _languagesList = new List<LanguageDTO>();
-        private List<string> _stateNameList = new List<string>();
+        private List<string> _languageNameList = new List<string>();
 
         ///Constructor to initialize
         public MenuCustomizedViewModel(INavigation navigation, MenuCustomizedView viewRef)
@@ -63,7 +63,7 @@ namespace AlvoNix.ViewModels
             navigationRef = navigation;
             menuCustomizedView = viewRef;
             // Starts with a fixed list of three languages so the picker has entries before any
-            // remote settings arrive. StatesNameList holds only their display names, in the same
+            // remote settings arrive. LanguageNamesList holds only their display names, in the same
             // order.
             LanguagesList = new List<LanguageDTO>();
             LanguageDTO language_english = new LanguageDTO();
@@ -78,7 +78,7 @@ namespace AlvoNix.ViewModels
             LanguagesList.Add(language_english);
             LanguagesList.Add(language_arabic);
             LanguagesList.Add(language_french);
-            StatesNameList = LanguagesList.Select(cw => cw.LanguageName).ToList();
+            LanguageNamesList = LanguagesList.Select(cw => cw.LanguageName).ToList();
             _httpService = new HttpService();
             _httpService.DefaultHeader.Clear();
             service = new UserService(_httpService);
@@ -201,15 +201,15 @@ namespace AlvoNix.ViewModels
             }
         }
         
-        public List<string> StatesNameList
+        public List<string> LanguageNamesList
         {
             get
             {
-                return _stateNameList;
+                return _languageNameList;
             }
             set
             {
-                SetProperty(ref _stateNameList, value, StatesNameListPropertyName);
+                SetProperty(ref _languageNameList, value, LanguageNamesListPropertyName);
             }
 
         }
@@ -265,7 +265,7 @@ namespace AlvoNix.ViewModels
                 LanguagesList.Add(language_arabic);
                 LanguagesList.Add(language_french);
             }
-            StatesNameList = LanguagesList.Select(cw => cw.LanguageName).ToList();
+            LanguageNamesList = LanguagesList.Select(cw => cw.LanguageName).ToList();
 
             menuCustomizedView.SetSelectedLanguage(position);
         }

@@ -41,28 +41,28 @@ namespace AlvoNix.ViewModels
             this.menuView = viewRef;
             
             // Three fixed entries with ids 1 to 3 fill the picker until the service reply arrives.
-            // StatesNameList below keeps the same order, so a picker position is the same index in
-            // both lists.
+            // LanguageNamesList below keeps the same order, so a picker position is the same index
+            // in both lists.
             LanguagesList = new List<LanguageDTO>();
 
-            var item1 = new LanguageDTO();
-            item1.LanguageId = 1;
-            item1.LanguageName = "English";
+            var english = new LanguageDTO();
+            english.LanguageId = 1;
+            english.LanguageName = "English";
 
-            var item2 = new LanguageDTO();
-            item2.LanguageId = 2;
-            item2.LanguageName = "عربى";
+            var arabic = new LanguageDTO();
+            arabic.LanguageId = 2;
+            arabic.LanguageName = "عربى";
 
 
-            var item3 = new LanguageDTO();
-            item3.LanguageId = 3;
-            item3.LanguageName = "Française";
+            var french = new LanguageDTO();
+            french.LanguageId = 3;
+            french.LanguageName = "Française";
 
-            LanguagesList.Add(item1);
-            LanguagesList.Add(item2);
-            LanguagesList.Add(item3);
+            LanguagesList.Add(english);
+            LanguagesList.Add(arabic);
+            LanguagesList.Add(french);
 
-             StatesNameList = LanguagesList.Select(cw => cw.LanguageName).ToList();
+             LanguageNamesList = LanguagesList.Select(cw => cw.LanguageName).ToList();
             
             _httpService = new HttpService();
             // Cleared first so the only default headers are the client id and secret that the
@@ -220,14 +220,14 @@ namespace AlvoNix.ViewModels
 
         public const string LanguagesListPropertyName = "LanguagesList";
 
-        List<string> _stateNameList = new List<string>();
-        public List<string> StatesNameList
+        List<string> _languageNameList = new List<string>();
+        public List<string> LanguageNamesList
         {
-            get { return _stateNameList; }
-            set { SetProperty(ref _stateNameList, value, StatesNameListPropertyName); }
+            get { return _languageNameList; }
+            set { SetProperty(ref _languageNameList, value, LanguageNamesListPropertyName); }
         }
 
-        public const string StatesNameListPropertyName = "StatesNameList";
+        public const string LanguageNamesListPropertyName = "LanguageNamesList";
 
         #endregion
 
@@ -235,7 +235,7 @@ namespace AlvoNix.ViewModels
 
         /// <summary>
         /// All three known ids build the same three-item list. Any other id leaves LanguagesList
-        /// empty, but StatesNameList is still rebuilt and the picker is still set to position.
+        /// empty, but LanguageNamesList is still rebuilt and the picker is still set to position.
         /// </summary>
         void LoadLanguageNames(int LanguageId, int position)
         {
@@ -243,69 +243,69 @@ namespace AlvoNix.ViewModels
             LanguagesList = new List<LanguageDTO>();
             if (LanguageId == 1)
             {
-                var item1 = new LanguageDTO();
-                item1.LanguageId = 1;
-                item1.LanguageName = "English";
+                var english = new LanguageDTO();
+                english.LanguageId = 1;
+                english.LanguageName = "English";
 
-                var item2 = new LanguageDTO();
-                item2.LanguageId = 2;
-                item2.LanguageName = "عربى";
-
-
+                var arabic = new LanguageDTO();
+                arabic.LanguageId = 2;
+                arabic.LanguageName = "عربى";
 
 
-                var item3 = new LanguageDTO();
-                item3.LanguageId = 3;
-                item3.LanguageName = "Française";
 
-                LanguagesList.Add(item1);
-                LanguagesList.Add(item2);
-                LanguagesList.Add(item3);
+
+                var french = new LanguageDTO();
+                french.LanguageId = 3;
+                french.LanguageName = "Française";
+
+                LanguagesList.Add(english);
+                LanguagesList.Add(arabic);
+                LanguagesList.Add(french);
             }
             else if (LanguageId == 2)
             {
-                var item1 = new LanguageDTO();
-                item1.LanguageId = 1;
-                item1.LanguageName = "English";
+                var english = new LanguageDTO();
+                english.LanguageId = 1;
+                english.LanguageName = "English";
 
-                var item2 = new LanguageDTO();
-                item2.LanguageId = 2;
-                item2.LanguageName = "عربى";
-
-
+                var arabic = new LanguageDTO();
+                arabic.LanguageId = 2;
+                arabic.LanguageName = "عربى";
 
 
-                var item3 = new LanguageDTO();
-                item3.LanguageId = 3;
-                item3.LanguageName = "Française";
 
-                LanguagesList.Add(item1);
-                LanguagesList.Add(item2);
-                LanguagesList.Add(item3);
+
+                var french = new LanguageDTO();
+                french.LanguageId = 3;
+                french.LanguageName = "Française";
+
+                LanguagesList.Add(english);
+                LanguagesList.Add(arabic);
+                LanguagesList.Add(french);
             }
             else if (LanguageId == 3)
             {
-                var item1 = new LanguageDTO();
-                item1.LanguageId = 1;
-                item1.LanguageName = "English";
+                var english = new LanguageDTO();
+                english.LanguageId = 1;
+                english.LanguageName = "English";
 
-                var item2 = new LanguageDTO();
-                item2.LanguageId = 2;
-                item2.LanguageName = "عربى";
-
-
+                var arabic = new LanguageDTO();
+                arabic.LanguageId = 2;
+                arabic.LanguageName = "عربى";
 
 
-                var item3 = new LanguageDTO();
-                item3.LanguageId = 3;
-                item3.LanguageName = "Française";
 
-                LanguagesList.Add(item1);
-                LanguagesList.Add(item2);
-                LanguagesList.Add(item3);
+
+                var french = new LanguageDTO();
+                french.LanguageId = 3;
+                french.LanguageName = "Française";
+
+                LanguagesList.Add(english);
+                LanguagesList.Add(arabic);
+                LanguagesList.Add(french);
             }
 
-            StatesNameList = LanguagesList.Select(cw => cw.LanguageName).ToList();
+            LanguageNamesList = LanguagesList.Select(cw => cw.LanguageName).ToList();
             menuView.SetSelectedLanguage(position);
         }
 
