@@ -13,7 +13,7 @@ namespace AlvoNix
         /// The default must already be a double. BindableProperty.Create rejects a default whose
         /// type differs from the declared return type.
         /// </summary>
-        public static readonly BindableProperty CustomHeightProperty = BindableProperty.Create(nameof(CustomHeight), typeof(double), typeof(CustomEditor),defaultValue:Convert.ToDouble(0));
+        public static readonly BindableProperty CustomHeightProperty = BindableProperty.Create(nameof(CustomHeight), typeof(double), typeof(CustomEditor),defaultValue:0.0);
 
         public float BorderRadius { get; set; }
 

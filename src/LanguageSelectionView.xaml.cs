@@ -70,7 +70,7 @@ namespace AlvoNix
             base.OnAppearing();
             // A stored safe-area bottom inset above zero lifts the save button clear of the home
             // indicator; with no stored value it falls back to a 10-point margin.
-            double bottom = DependencyService.Get<ISettingService>().GetValueOrDefault("IPhoneXSafeBottom", (double)0);
+            double bottom = DependencyService.Get<ISettingService>().GetValueOrDefault("IPhoneXSafeBottom", 0.0);
             if (bottom > 0)
             {
                 AcceptBtnLayout.Margin = new Thickness(0, 0, 0, bottom);

@@ -106,7 +106,7 @@ namespace AlvoNix
 
         private void Back_Tapped(object sender, EventArgs e)
         {
-            Navigation.PopAsync(); ;
+            Navigation.PopAsync();
         }
 
         private void Submit_Tapped(object sender, EventArgs e)

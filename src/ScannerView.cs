@@ -208,8 +208,7 @@ namespace AlvoNix
             {
                 if (Configuration.IsNetworkAvailable())
                 {
-                    var dto = new Models.ScanServiceRequestDTO();
-                    dto = Configuration.ConstructScanDTO(code, type);
+                    var dto = Configuration.ConstructScanDTO(code, type);
 
                     try
                     {

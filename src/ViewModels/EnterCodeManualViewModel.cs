@@ -60,10 +60,9 @@ namespace AlvoNix.ViewModels
                     if (Configuration.IsNetworkAvailable())
                     {
                         DependencyService.Get<IProgressService>().ShowProgress("");
-                        ScanServiceRequestDTO dto = new ScanServiceRequestDTO();
                         // The code is trimmed before it is sent, so "  ABC " and "ABC" are checked
                         // as the same code.
-                        dto = Configuration.ConstructScanDTO(ScanCode.Trim(), string.Empty);
+                        ScanServiceRequestDTO dto = Configuration.ConstructScanDTO(ScanCode.Trim(), string.Empty);
                         // Location is optional. If the lookup throws, the scan still goes ahead
                         // with an empty location instead of failing.
                         try
