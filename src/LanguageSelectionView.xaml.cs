@@ -193,9 +193,9 @@ namespace AlvoNix
             {
                 headerLabel.Text = "Language";
             }
-            foreach (var _value in Configuration.listOfLanguages)
+            foreach (var language in Configuration.listOfLanguages)
             {
-                radioOptions.Add(new RadioOption(_value.LanguageNameFormatted, _value.LanguageId, _value.LanguageId.ToString().Equals(LanguageId)));
+                radioOptions.Add(new RadioOption(language.LanguageNameFormatted, language.LanguageId, language.LanguageId.ToString().Equals(LanguageId)));
             }
             // Options are grouped by Category so the grouped ListView gets one Grouping per
             // category, with its key as the header.
