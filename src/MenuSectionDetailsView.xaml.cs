@@ -90,15 +90,15 @@ namespace AlvoNix
 
         private void InfoWebView_Navigated(object sender, WebNavigatedEventArgs e)
         {
-            Console.WriteLine("NoCodesWebView_Navigated = " + e.Url);
+            Console.WriteLine("InfoWebView_Navigated = " + e.Url);
             Configuration.isrefreshed = false;
-            Console.WriteLine("NoCodesWebView_Navigated isrefreshed = " + Configuration.isrefreshed.ToString());
+            Console.WriteLine("InfoWebView_Navigated isrefreshed = " + Configuration.isrefreshed.ToString());
         }
 
         private void InfoWebView_Navigating(object sender, WebNavigatingEventArgs e)
         {
-            Console.WriteLine("NoCodesWebView_Navigating = " + e.Url);
-            Console.WriteLine("NoCodesWebView_Navigating isrefreshed = " + Configuration.isrefreshed.ToString());
+            Console.WriteLine("InfoWebView_Navigating = " + e.Url);
+            Console.WriteLine("InfoWebView_Navigating isrefreshed = " + Configuration.isrefreshed.ToString());
             // Navigation to the no-codes address is cancelled only while a reload request is
             // pending. Ordinary navigation there still goes through.
             if (e.Url.Equals(URLConstants.NO_CODES_PRESENT_VAL) && Configuration.isrefreshed)
