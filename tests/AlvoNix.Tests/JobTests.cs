@@ -150,7 +150,7 @@ namespace AlvoNix.Tests
         public void NoCodePresentOpensTheNoCodesPage(string platform)
         {
             var phone = Ready(platform);
-            var screen = phone.Run("tab NoCodePresentView");
+            phone.Run("tab NoCodePresentView");
             if (platform == "Android")
             {
                 Assert.Equal("https://verify.alvonix.example/en/no-code", phone.Platform.OpenedUrls.Last());

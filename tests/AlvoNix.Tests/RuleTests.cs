@@ -57,7 +57,7 @@ namespace AlvoNix.Tests
         [Fact]
         public void ConfigurationSettingsAreSavedUnderTheKeysTheirReadersUse()
         {
-            var phone = Start();
+            Start();
             Configuration.LoadAPIConfigurations(new AppConfigurationsV2ResponseDTO
             {
                 CustomerId = 7,
